@@ -1,0 +1,120 @@
+using Albevo;
+using System;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+public class GameDataManager : MonoBehaviour
+{
+	private static GameDataManager instance;
+
+	public static GameData date;
+
+	public GameData gameData;
+
+	private string dataFileName;
+
+	private XmlSaver xs;
+
+	public static GameData Data
+	{
+		get
+		{
+			return GameDataManager.date;
+		}
+	}
+
+	public static GameDataManager Instance
+	{
+		get
+		{
+			// Finds the component in the scene if this is read before Awake has run.
+			return GameDataManager.instance ?? (GameDataManager.instance = UnityEngine.Object.FindObjectOfType<GameDataManager>());
+		}
+	}
+
+	public GameDataManager()
+	{
+		this.dataFileName = "tankyWarData136.dat";
+		this.xs = new XmlSaver();
+	}
+
+	public void Awake()
+	{
+		GameDataManager.instance = this;
+		// The key must be set before Load, because Load compares it with the saved key.
+		this.gameData = new GameData();
+		this.gameData.key = SystemInfo.deviceUniqueIdentifier;
+		this.Load();
+		// Assign this after Load, because Load may replace gameData with the deserialized object.
+		GameDataManager.date = this.gameData;
+	}
+
+	private static string GetDataPath()
+	{
+		string str = "Data";
+		str = string.Concat(Application.persistentDataPath, "/", str);
+		return str;
+	}
+    
+    /// <summary>
+    /// A step count of 0 or less is ignored. A stored step of 0 means the level has not been
+    /// played, so any first result is kept. After that, only a strictly lower step count replaces
+    /// the step and star. The file is saved even when nothing changed.
+    /// </summary>
+    public static void SetSceneStep(int sceneIndex, int newStep, int newStar)
+	{
+		if (newStep <= 0)
+		{
+			return;
+		}
+		GameData data = GameDataManager.Data;
+		int levelStep = data.GetLevelStep(sceneIndex);
+		if (levelStep == 0 || levelStep > newStep)
+		{
+			data.SetLevelStep(sceneIndex, newStep);
+			data.SetLevelStar(sceneIndex, newStar);
+            
+		}
+		GameDataManager.Instance.Save();
+	}
+
+	public static void SetSceneStep(int sceneIndex, int newStep)
+	{
+		int num = ScenesData.CheckSceneStar(sceneIndex, newStep);
+		GameDataManager.SetSceneStep(sceneIndex, newStep, num);
+	}
+    
+	public void Save()
+	{
+		string str = string.Concat(GameDataManager.GetDataPath(), "/", this.dataFileName);
+		string xml = this.xs.SerializeObject(this.gameData, typeof(GameData));
+		DataSaver.CheckAndCreateDirectory(string.Concat("Data/", this.dataFileName));
+		this.xs.CreateXML(str, xml);
+	}
+    
+	/// <summary>
+	/// If there is no file, the defaults are written out. A file whose key does not match this
+	/// device is ignored, and the defaults stay in memory until the next Save overwrites the file.
+	/// </summary>
+	public void Load()
+	{
+		string str = string.Concat(GameDataManager.GetDataPath(), "/", this.dataFileName);
+		if (!this.xs.hasFile(str))
+		{
+			if (this.gameData != null)
+			{
+				this.Save();
+			}
+		}
+		else
+		{
+            string str1 = this.xs.LoadXML(str);
+			GameData gameDatum = this.xs.DeserializeObject(str1, typeof(GameData)) as GameData;
+			if (gameDatum.key != this.gameData.key)
+			{                
+                return;
+			}
+			this.gameData = gameDatum;
+		}
+	}
+}

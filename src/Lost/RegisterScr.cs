@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Lost
+{
+    public class RegisterScr : MonoBehaviour
+    {
+    }
+}
