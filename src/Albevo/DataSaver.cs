@@ -84,6 +84,25 @@ namespace Albevo
             }
         }
 
+        /// <summary>
+        /// Appends content as one line to the text file at filePath, a path from the working
+        /// folder (as the editor's "Assets/Resources/..." paths are), creating its folders. Lines
+        /// are joined by '\n' with no newline after the last, as the readers split the files.
+        /// </summary>
+        public static void String2Txt(string content, string filePath)
+        {
+            lock (RunMinStep.locker)
+            {
+                string dir = Path.GetDirectoryName(filePath);
+                if (!string.IsNullOrEmpty(dir))
+                {
+                    Directory.CreateDirectory(dir);
+                }
+                bool hasLines = File.Exists(filePath) && new FileInfo(filePath).Length > 0;
+                File.AppendAllText(filePath, (hasLines ? "\n" : string.Empty) + content);
+            }
+        }
+
         public static void DeleteFile(string filePath)
         {
             filePath = GetCrossPlatformPath(filePath);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Albevo;
-using JSON;
 using Albevo.AI;
 
 namespace Albevo

@@ -1,7 +1,5 @@
 using UnityEngine;
-using JSON;
 using System.Text;
-using MineNewSDK;
 using Albevo.Net;
 
 namespace Albevo.Net

@@ -1,5 +1,4 @@
 using UnityEngine;
-using JSON;
 using UnityEngine.UI;
 
 namespace Albevo.Net

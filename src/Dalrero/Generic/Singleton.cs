@@ -2,6 +2,12 @@ using UnityEngine;
 using Albevo;
 namespace Dalrero.Generic
 {
+    /// <summary>Marks a singleton made from the prefab at Resources/SingletonPrefabs/(type name).</summary>
+    public interface IPrefabSingleton { }
+
+    /// <summary>Marks a singleton that is never created when the scene lacks one.</summary>
+    public interface INotCreateSingleton { }
+
     public abstract class Singleton<T> : MonoBehaviour where T : Singleton<T>
     {
         static T instance = null;

@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Each test starts a new run of the game: a fresh data folder, an empty engine, and the
+    /// scripts' statics back at their first values.
+    /// </summary>
+    public abstract class TestBase : IDisposable
+    {
+        public const string DeviceId = "0123456789abcdef-test-device-fedcba9876543210";
+        protected readonly string DataPath;
+
+        protected TestBase()
+        {
+            DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
+            Environment.SetEnvironmentVariable("UNITY_DEVICE_ID", DeviceId);
+            Restart();
+        }
+
+        /// <summary>Quits and starts the game again: the engine and statics reset, the saved files stay.</summary>
+        protected static void Restart()
+        {
+            Engine.Reset();
+            foreach (var type in typeof(GameDataManager).Assembly.GetTypes())
+                if (!type.ContainsGenericParameters && type.TypeInitializer != null)
+                    type.TypeInitializer.Invoke(null, null);
+        }
+
+        protected static T Add<T>(string name, Transform parent = null) where T : Component
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent);
+            return go.AddComponent<T>();
+        }
+
+        protected static void NoExceptions()
+        {
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        public virtual void Dispose()
+        {
+            Engine.Reset();
+            try { Directory.Delete(DataPath, true); } catch (IOException) { }
+        }
+    }
+}
