@@ -27,10 +27,7 @@ namespace Albevo
         private void Awake()
         {
             instance = this;
-        }
-
-        void Start()
-        {
+            // The flowers' levels are set before their own OnEnable picks a sprite by level.
             SetFlowersData();
         }
 

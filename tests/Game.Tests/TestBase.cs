@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -30,8 +31,12 @@ namespace Game.Tests
         {
             Engine.Reset();
             foreach (var type in typeof(GameDataManager).Assembly.GetTypes())
-                if (!type.ContainsGenericParameters && type.TypeInitializer != null)
-                    type.TypeInitializer.Invoke(null, null);
+            {
+                if (type.ContainsGenericParameters) continue;
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!field.IsLiteral && !field.IsInitOnly && !field.FieldType.IsValueType) field.SetValue(null, null);
+                type.TypeInitializer?.Invoke(null, null);
+            }
         }
 
         protected static T Add<T>(string name, Transform parent = null) where T : Component

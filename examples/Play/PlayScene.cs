@@ -1,0 +1,281 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Albevo;
+using Albevo.Data;
+using Albevo.Net;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Play
+{
+    /// <summary>
+    /// The play screen's scene, built as the scene file would hold it: the objects, their
+    /// components and their serialized fields, all woken together when the root is activated.
+    /// </summary>
+    public class PlayScene
+    {
+        public GameObject Root, SelectScreen, GameScreen, FinishScreen, UnlockScreen, AllFinishScreen;
+        public MenuOrder Menu;
+        public CheckFinshed Check;
+        public Sixangles Cur, Target;
+        public Image Star;
+        public Text Steps;
+        public readonly List<string> Levels = new List<string>();
+
+        public static Sprite Art(string name)
+        {
+            var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            sprite.name = name;
+            return sprite;
+        }
+
+        public static T Make<T>(string name, GameObject parent, bool active = true) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            go.SetActive(active);
+            return go.AddComponent<T>();
+        }
+
+        public static Button MakeButton(string name, GameObject parent, params UnityAction[] onClick)
+        {
+            var button = Make<Button>(name, parent);
+            button.gameObject.AddComponent<Image>();
+            foreach (var action in onClick) button.onClick.AddListener(action);
+            return button;
+        }
+
+        static GameObject Ball(string letter)
+        {
+            var ball = Engine.Prefab(letter);
+            ball.AddComponent<Button>();
+            ball.AddComponent<Image>();
+            return ball;
+        }
+
+        static Sixangles Board(string name, GameObject parent, ButtonListening.ListenEvent listen, float x)
+        {
+            var board = Make<Sixangles>(name, parent);
+            board.transform.position = new Vector3(x, 0, 0);
+            board.listenEvent = listen;
+            board.newArrayByRC(7, 4);
+            board.GetComponent<ColorList>().list = new List<ColorList.PrefabOfStyle>
+            {
+                new ColorList.PrefabOfStyle { color = ColorList.ColorStyle.NORMAL, prefab = Ball("N") },
+                new ColorList.PrefabOfStyle { color = ColorList.ColorStyle.SPECIAL, prefab = Ball("S") },
+                new ColorList.PrefabOfStyle { color = ColorList.ColorStyle.GREEN, prefab = Ball("G") },
+            };
+            return board;
+        }
+
+        static ButtonImage StyleButton(string name, GameObject parent, Sixangles.RotateStyle style)
+        {
+            var button = MakeButton(name, parent);
+            var image = button.gameObject.AddComponent<ButtonImage>();
+            image.rotateStyle = style;
+            Engine.Set(image, "normalSprite", Art(name + "Normal"));
+            Engine.Set(image, "disabledSprite", Art(name + "Disabled"));
+            Engine.Set(image, "selectedSprite", Art(name + "Selected"));
+            button.onClick.AddListener(image.Onclicked);
+            return image;
+        }
+
+        /// <summary>Builds the scene and wakes it, with the select screen first.</summary>
+        public static PlayScene Build()
+        {
+            var s = new PlayScene();
+            var root = s.Root = new GameObject("Scene");
+            root.SetActive(false);
+
+            Make<ClearData>("ClearData", root);
+            var dataManager = Make<GameDataManager>("GameDataManager", root);
+            Make<GameProgress>("GameProgress", root);
+            Make<EventSystem>("EventSystem", root);
+
+            var audio = Make<AudioData>("AudioData", root);
+            var source = audio.gameObject.AddComponent<AudioSource>();
+            var clips = new[] { "Button", "ClickBall1", "ClickBall2", "ClickBall3", "ClickBall4", "ClickBall5", "Congratulation", "GameStart",
+                "Menu_SoundOpen", "PlayGame", "Restart", "RotateSwitch", "SceneSwitch", "SelectScene", "Undo" };
+            Engine.Set(audio, "audioSource", source);
+            Engine.Set(audio, "audioList", clips.Select(c => new AudioData.OneAudio { audioName = c, audioClip = AudioClip.Create(c, 1, 1, 44100, false) }).ToList());
+
+            var menuObj = new GameObject("Menu");
+            menuObj.transform.SetParent(root.transform);
+            var scenes = menuObj.AddComponent<ScenesData>();
+            s.Menu = menuObj.AddComponent<MenuOrder>();
+            menuObj.AddComponent<Button>();
+
+            // The play screen: both boards, the style buttons, the step counter and the finish check.
+            var game = s.GameScreen = new GameObject("GameScreen");
+            game.transform.SetParent(root.transform);
+            game.SetActive(false);
+            game.AddComponent<ProgressEnable>();
+            s.Cur = Board("Board", game, ButtonListening.ListenEvent.ROTATE, -400);
+            s.Target = Board("Target", game, ButtonListening.ListenEvent.NOTHING, 400);
+            var left = StyleButton("Left", game, Sixangles.RotateStyle.LEFT);
+            var opposite = StyleButton("Opposite", game, Sixangles.RotateStyle.OPPOSITE);
+            var right = StyleButton("Right", game, Sixangles.RotateStyle.RIGHT);
+            Engine.Set(scenes, "leftButton", left);
+            Engine.Set(scenes, "oppositeButton", opposite);
+            Engine.Set(scenes, "rightButton", right);
+            s.Steps = Make<Text>("Steps", game);
+            s.Steps.text = "{0}";
+            Engine.Set(s.Steps.gameObject.AddComponent<ShowSteps>(), "curLayout", s.Cur);
+            var levelImage = Make<Image>("LevelImage", game);
+            s.Check = Make<CheckFinshed>("CheckFinshed", game);
+            s.Check.finalSA = s.Target;
+            s.Check.curSA = s.Cur;
+            s.Check.scenesData = scenes;
+            Engine.Set(s.Check, "menuOrder", s.Menu);
+            Engine.Set(s.Check, "successImage", levelImage);
+            MakeButton("Undo", game, s.Cur.undo);
+            MakeButton("Restart", game, s.Menu.restart);
+
+            // The finish screen: stars, the upload and the rank on this level.
+            var finishScreen = s.FinishScreen = new GameObject("FinishScreen");
+            finishScreen.transform.SetParent(root.transform);
+            finishScreen.SetActive(false);
+            var finish = finishScreen.AddComponent<FinishScene>();
+            s.Star = Make<Image>("Star", finishScreen);
+            Engine.Set(finish, "curLayout", s.Cur);
+            Engine.Set(finish, "starLevel", s.Star);
+            Engine.Set(finish, "sendDataNB", Make<SendDataNB>("SendData", finishScreen));
+            var rank = Make<SceneRankNB>("SceneRank", finishScreen);
+            Engine.Set(rank, "rankText", Make<Text>("Rank", finishScreen));
+            Engine.Set(rank, "stepText", Make<Text>("BestStep", finishScreen));
+            Engine.Set(finish, "sceneRankNB", rank);
+            MakeButton("Next", finishScreen, s.Check.NextLevel);
+
+            // The unlock menu.
+            var unlockScreen = s.UnlockScreen = new GameObject("UnlockScreen");
+            unlockScreen.transform.SetParent(root.transform);
+            unlockScreen.SetActive(false);
+            var unlock = unlockScreen.AddComponent<UnlockMenu>();
+            Engine.Set(unlock, "introText", Make<Text>("Intro", unlockScreen).gameObject);
+            Engine.Set(unlock, "introTextAfterClose", Make<Text>("IntroAfterClose", unlockScreen).gameObject);
+            Engine.Set(unlock, "adButton", MakeButton("UnlockByAd", unlockScreen, unlock.UnlockByAd).gameObject);
+            Engine.Set(unlock, "adButtonAfterClose", MakeButton("UnlockByAdAfterClose", unlockScreen, unlock.UnlockByAd).gameObject);
+            Engine.Set(unlock, "closeButton", MakeButton("Close", unlockScreen, unlock.CloseWithoutAd).gameObject);
+            Engine.Set(unlock, "closeButtonAfterClose", MakeButton("CloseAfterClose", unlockScreen, unlock.CloseWithoutAd).gameObject);
+            MakeButton("NextChapter", unlockScreen, unlock.UnlockNextChapter, s.Menu.HideUnlockMenu);
+            MakeButton("UnlockAll", unlockScreen, unlock.UnlockAll);
+
+            var allFinish = s.AllFinishScreen = new GameObject("AllFinishScreen");
+            allFinish.transform.SetParent(root.transform);
+            allFinish.SetActive(false);
+
+            // The second select screen: a flower for each level, and the start button.
+            var select = s.SelectScreen = new GameObject("SelectScreen");
+            select.transform.SetParent(root.transform);
+            select.SetActive(false);
+            var chooser = select.AddComponent<ScondSelectScene>();
+            foreach (var asset in Resources.LoadAll<TextAsset>(SaveLayout.directory))
+            {
+                var parts = asset.name.Split('-');
+                if (parts.Length >= 2 && int.TryParse(parts[0], out int b) && int.TryParse(parts[1], out int sm) && sm != 0) s.Levels.Add(asset.name);
+            }
+            s.Levels.Sort((x, y) => ScenesData.ToSceneIndex(int.Parse(x.Split('-')[0]), int.Parse(x.Split('-')[1]))
+                .CompareTo(ScenesData.ToSceneIndex(int.Parse(y.Split('-')[0]), int.Parse(y.Split('-')[1]))));
+            var flowers = s.Levels.Select(level =>
+            {
+                var flower = MakeButton(level, select).gameObject.AddComponent<SceneFlower>();
+                Make<Text>("Label", flower.gameObject);
+                return flower;
+            }).ToArray();
+            var start = MakeButton("Start", select, s.Menu.newGameScene, () => select.SetActive(false));
+            start.gameObject.SetActive(false);
+            Engine.Set(chooser, "sceneFlowers", flowers);
+            Engine.Set(chooser, "startButtonObj", start.gameObject);
+            Engine.Set(chooser, "startButtonImage", start.GetComponent<Image>());
+            MakeButton("Levels", game, () => game.SetActive(false), () => s.Menu.ShowSecondSelectScene(0));
+            MakeButton("Levels", allFinish, () => allFinish.SetActive(false), () => game.SetActive(false), () => s.Menu.ShowSecondSelectScene(0));
+
+            Engine.Set(s.Menu, "GameSceneObj", game);
+            Engine.Set(s.Menu, "FinishSceneObj", finishScreen);
+            Engine.Set(s.Menu, "AllFinishScene", allFinish);
+            Engine.Set(s.Menu, "successImage", levelImage);
+            Engine.Set(s.Menu, "check", s.Check);
+            Engine.Set(s.Menu, "gameDataManager", dataManager);
+            Engine.Set(s.Menu, "SecondSelScenes", new[] { select });
+            Engine.Set(s.Menu, "unlockMenu", unlockScreen);
+
+            select.SetActive(true);
+            root.SetActive(true);
+            s.Settle();
+            return s;
+        }
+
+        /// <summary>Runs frames until input is back and the boards are still.</summary>
+        public void Settle(int maxFrames = 3000)
+        {
+            for (int frames = 0, still = 0; frames < maxFrames && still < 2; frames++)
+            {
+                Engine.Frame();
+                bool busy = Engine.PointerEventsPending || EventSystem.current == null || Moving(Cur) || Moving(Target);
+                still = busy ? 0 : still + 1;
+            }
+        }
+
+        static bool Moving(Sixangles board) { return board.gameObject.activeInHierarchy && !board.IsFinishRotate; }
+
+        /// <summary>Clicks the ball at row r, column c of the player's board.</summary>
+        public bool Tap(int r, int c)
+        {
+            var rows = Cur.sixangleArray;
+            if (r < 0 || r >= rows.Length || c < 0 || c >= rows[r].oneRow.Length || Cur[r][c].obj == null) return false;
+            Engine.Click(Cur[r][c].obj);
+            Settle();
+            return true;
+        }
+
+        /// <summary>Clicks the shown button of that name.</summary>
+        public bool Click(string name)
+        {
+            var button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => string.Equals(b.name, name, System.StringComparison.OrdinalIgnoreCase));
+            if (button == null) return false;
+            Engine.Click(button.gameObject);
+            Settle();
+            return true;
+        }
+
+        public static string Rows(Sixangles board)
+        {
+            var sb = new StringBuilder();
+            for (int r = 0; r < board.rowLen; r++)
+            {
+                sb.Append(new string(' ', System.Math.Abs(r - board.rowLen / 2)));
+                for (int c = 0; c < board.colLen + board.rowLen / 2; c++)
+                    if (System.Math.Abs(r - c) <= board.rowLen / 2)
+                        sb.Append(board.sixangleArray.Length > r ? board[r][c].color.ToString()[0] : '?').Append(' ');
+                sb.Append('\n');
+            }
+            return sb.ToString();
+        }
+
+        public string Describe()
+        {
+            var sb = new StringBuilder();
+            if (GameScreen.activeInHierarchy)
+            {
+                sb.AppendFormat("Level {0}-{1}   Steps: {2}   Style: {3}\n", ScenesData.curBigIndex, ScenesData.curSmallIndex, Steps.text, ButtonListening.rotateStyle);
+                var board = Rows(Cur).Split('\n');
+                var target = Rows(Target).Split('\n');
+                sb.AppendLine("Board            Target");
+                for (int i = 0; i < Cur.rowLen; i++) sb.AppendLine(board[i].PadRight(17) + target[i]);
+                sb.AppendLine("Buttons: " + string.Join(" ", Object.FindObjectsOfType<ButtonImage>().Select(b => b.name + (b.enabled ? "" : "(off)"))));
+            }
+            if (SelectScreen.activeInHierarchy)
+                sb.AppendLine("Levels: " + string.Join(" ", Levels.Select(l => GameProgress.CheckCanPlay(ScenesData.ToSceneIndex(int.Parse(l.Split('-')[0]), int.Parse(l.Split('-')[1]))) ? l : l + "(locked)")));
+            var screens = new List<string>();
+            foreach (var pair in new[] { ("select", SelectScreen), ("play", GameScreen), ("finish", FinishScreen), ("unlock", UnlockScreen), ("all finished", AllFinishScreen) })
+                if (pair.Item2.activeInHierarchy) screens.Add(pair.Item1 == "finish" ? "finish (star: " + (Star.sprite == null ? "none" : Star.sprite.name) + ")" : pair.Item1);
+            sb.Append("Screens: " + string.Join(", ", screens));
+            var buttons = Object.FindObjectsOfType<Button>().Where(b => b.interactable && b.gameObject != Menu.gameObject && b.GetComponentInParent<Sixangles>() == null && b.GetComponent<ButtonImage>() == null).Select(b => b.name).Distinct();
+            sb.Append("\nClick: " + string.Join(" ", buttons));
+            return sb.ToString();
+        }
+    }
+}
