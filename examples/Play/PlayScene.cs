@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Albevo;
+using Albevo.AI;
 using Albevo.Data;
 using Albevo.Net;
 using UnityEngine;
@@ -17,12 +18,14 @@ namespace Play
     /// </summary>
     public class PlayScene
     {
-        public GameObject Root, SelectScreen, GameScreen, FinishScreen, UnlockScreen, AllFinishScreen;
+        public GameObject Root, SelectScreen, GameScreen, FinishScreen, UnlockScreen, AllFinishScreen, AiIntro, CardMenu, DoubleCards;
         public MenuOrder Menu;
         public CheckFinshed Check;
         public Sixangles Cur, Target;
         public Image Star;
-        public Text Steps;
+        public Text Steps, Cards;
+        public TipsCardController TipsCards;
+        public AchievementModItem Achievements;
         public readonly List<string> Levels = new List<string>();
 
         public static Sprite Art(string name)
@@ -102,6 +105,18 @@ namespace Play
             Engine.Set(audio, "audioSource", source);
             Engine.Set(audio, "audioList", clips.Select(c => new AudioData.OneAudio { audioName = c, audioClip = AudioClip.Create(c, 1, 1, 44100, false) }).ToList());
 
+            // The tip cards, their count and the menu that uses one.
+            var cardMenu = s.CardMenu = new GameObject("CardMenu");
+            cardMenu.transform.SetParent(root.transform);
+            cardMenu.SetActive(false);
+            var cards = s.TipsCards = Make<TipsCardController>("TipsCards", root);
+            s.Cards = Make<Text>("CardCount", cards.gameObject);
+            Engine.Set(cards, "regionTipsCardNum", 3);
+            Engine.Set(cards, "achievementRewardRate", 3);
+            Engine.Set(cards, "tipsCardText", s.Cards);
+            Engine.Set(cards, "useTipsCardButton", MakeButton("UseCard", cardMenu, cards.UseTipsCard, () => cardMenu.SetActive(false)));
+            MakeButton("CloseCards", cardMenu, () => cardMenu.SetActive(false));
+
             var menuObj = new GameObject("Menu");
             menuObj.transform.SetParent(root.transform);
             var scenes = menuObj.AddComponent<ScenesData>();
@@ -132,6 +147,46 @@ namespace Play
             Engine.Set(s.Check, "menuOrder", s.Menu);
             Engine.Set(s.Check, "successImage", levelImage);
             MakeButton("Undo", game, s.Cur.undo);
+
+            // The AI hint: its button, the introduction shown once, and the solver.
+            var aiIntro = s.AiIntro = new GameObject("AiIntro");
+            aiIntro.transform.SetParent(root.transform);
+            aiIntro.SetActive(false);
+            MakeButton("OK", aiIntro, s.Menu.NoAi);
+            var teacher = Make<MinStepTeacher>("Teacher", game);
+            var shower = teacher.gameObject.AddComponent<MinStepShower>();
+            Engine.Set(shower, "curLayout", s.Cur);
+            Engine.Set(shower, "targetLayout", s.Target);
+            var aiButton = MakeButton("AI", game, teacher.OnButtonClick);
+            Make<Text>("Label", aiButton.gameObject);
+            Engine.Set(aiButton.gameObject.AddComponent<AIButtonFlashController>(), "curLayout", s.Cur);
+            Engine.Set(teacher, "curLayout", s.Cur);
+            Engine.Set(teacher, "AiIntroduce", aiIntro);
+            Engine.Set(teacher, "adMenu", cardMenu);
+            Engine.Set(teacher, "aiUnlockedAnimator", aiButton.gameObject.AddComponent<Animator>());
+            Engine.Set(teacher, "aiUnlockParticles", Make<Text>("AiUnlocked", aiButton.gameObject, false).gameObject);
+            Engine.Set(teacher, "minStepShower", shower);
+            Engine.Set(cards, "minStepTeacher", teacher);
+            Engine.Set(s.Menu, "AiIntroduce", aiIntro);
+
+            // The stars towards the next card, and the offer of a second card for an ad.
+            var doubleCards = s.DoubleCards = new GameObject("DoubleCards");
+            doubleCards.transform.SetParent(root.transform);
+            doubleCards.SetActive(false);
+            var twice = doubleCards.AddComponent<DoubleTipCards>();
+            Engine.Set(twice, "plusOneText", Make<Text>("PlusOne", doubleCards));
+            MakeButton("WatchAd", doubleCards, twice.SeeAdToGetDouble);
+            MakeButton("NoThanks", doubleCards, twice.RefuseAd);
+            var ach = s.Achievements = Make<AchievementModItem>("Achievements", game);
+            var icon = Engine.Prefab("Star");
+            var particle = Engine.Prefab("Sparkle").AddComponent<ParticleSystem>();
+            Engine.Set(ach, "prefab", icon.AddComponent<Image>());
+            Engine.Set(ach, "trueSprite", Art("StarOn"));
+            Engine.Set(ach, "falseSprite", Art("StarOff"));
+            Engine.Set(ach, "plusOneObj", Make<Text>("PlusOne", ach.gameObject, false).gameObject);
+            Engine.Set(ach, "particleOnDestroy", particle);
+            Engine.Set(ach, "flyTarget", aiButton.transform);
+            Engine.Set(ach, "doubleTipCards", twice);
             MakeButton("Restart", game, s.Menu.restart);
 
             // The finish screen: stars, the upload and the rank on this level.
@@ -148,6 +203,9 @@ namespace Play
             Engine.Set(rank, "stepText", Make<Text>("BestStep", finishScreen));
             Engine.Set(finish, "sceneRankNB", rank);
             MakeButton("Next", finishScreen, s.Check.NextLevel);
+            var rewards = Make<DoSthOnEnable>("Rewards", finishScreen);
+            Engine.Get<UnityEvent>(rewards, "onEnable").AddListener(cards.AchievementToTipsCard);
+            Engine.Get<UnityEvent>(rewards, "onEnable").AddListener(ach.FillSprite);
 
             // The unlock menu.
             var unlockScreen = s.UnlockScreen = new GameObject("UnlockScreen");
@@ -270,9 +328,10 @@ namespace Play
             if (SelectScreen.activeInHierarchy)
                 sb.AppendLine("Levels: " + string.Join(" ", Levels.Select(l => GameProgress.CheckCanPlay(ScenesData.ToSceneIndex(int.Parse(l.Split('-')[0]), int.Parse(l.Split('-')[1]))) ? l : l + "(locked)")));
             var screens = new List<string>();
-            foreach (var pair in new[] { ("select", SelectScreen), ("play", GameScreen), ("finish", FinishScreen), ("unlock", UnlockScreen), ("all finished", AllFinishScreen) })
+            foreach (var pair in new[] { ("select", SelectScreen), ("play", GameScreen), ("finish", FinishScreen), ("unlock", UnlockScreen), ("all finished", AllFinishScreen),
+                ("AI introduction", AiIntro), ("use a tip card", CardMenu), ("second card for an ad", DoubleCards) })
                 if (pair.Item2.activeInHierarchy) screens.Add(pair.Item1 == "finish" ? "finish (star: " + (Star.sprite == null ? "none" : Star.sprite.name) + ")" : pair.Item1);
-            sb.Append("Screens: " + string.Join(", ", screens));
+            sb.Append("Screens: " + string.Join(", ", screens) + "   Tip cards: " + Cards.text);
             var buttons = Object.FindObjectsOfType<Button>().Where(b => b.interactable && b.gameObject != Menu.gameObject && b.GetComponentInParent<Sixangles>() == null && b.GetComponent<ButtonImage>() == null).Select(b => b.name).Distinct();
             sb.Append("\nClick: " + string.Join(" ", buttons));
             return sb.ToString();
