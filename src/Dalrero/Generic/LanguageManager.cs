@@ -5,7 +5,7 @@ namespace Dalrero.Generic
     public class LanguageManager : MonoBehaviour
     {
         static SystemLanguage curLanguage = SystemLanguage.Unknown;
-        public static SystemLanguage CurLanguage { get => SystemLanguage.Chinese; }
+        public static SystemLanguage CurLanguage { get => curLanguage == SystemLanguage.Unknown ? SystemLanguage.Chinese : curLanguage; }
 
         public readonly static SystemLanguage[] LanguagesUsed = { SystemLanguage.Chinese, SystemLanguage.English };
         public static void ShowEnglish() {

@@ -59,6 +59,7 @@ namespace Dalrero.RollingPharaoh
 
         public static void ShowProgress(AsyncOperation asyncOperation)
         {
+            Instance.StartCoroutine(ShowProgressCoroutine(asyncOperation));
         }
 
         static IEnumerator ShowProgressCoroutine(AsyncOperation asyncOperation)
