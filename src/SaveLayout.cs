@@ -43,7 +43,7 @@ public class SaveLayout : MonoBehaviour {
 
     public void loadInGame()
     {
-        sa.restart_changeColor(directory + txtName.text);
+        sa.restart_changeColor(txtName.text);
     }
 
     public void loadToSixangles()

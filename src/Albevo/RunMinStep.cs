@@ -37,6 +37,7 @@ namespace Albevo
 
         [SerializeField]
         private int curBigScene = 4;
+        private int startBigScene, startSmallScene;
 
         [SerializeField]
         private int ThreadNumber = 4;
@@ -63,6 +64,8 @@ namespace Albevo
                 MaxFrame = n >= 6 ? int.Parse(strs[5]) : MaxFrame;
                 corNum = n >= 7 ? int.Parse(strs[6]) : corNum;
             }
+            startBigScene = curBigScene;
+            startSmallScene = curSmallScene;
 
             threads = new MinStepThread[ThreadNumber];
             for (int i = 0; i < ThreadNumber; i++)
@@ -87,21 +90,21 @@ namespace Albevo
                     ok = ok && threadOn.IsFinish;
                 }
                 if (!ok) return;
-                // When every thread is done, the pass is repeated from level 4-0 with a wider
-                // candidate count.
+                // When every thread is done, the pass is repeated from the first level with a
+                // wider candidate count.
                 if (MinValueNumber >= MaxValueNumber) return;
 
                 MinValueNumber++;
                 isFinishAll = false;
-                curBigScene = 4;
-                curSmallScene = 0;
+                curBigScene = startBigScene;
+                curSmallScene = startSmallScene;
                 return;
             }
 
             // 将 下一个场景的 - IEnumerator :: 匿名线程 - 异步耗时操作 计算步数
             for (int i = 0; i < corNum; i++)
             {
-                if (curCor[i] == null)
+                if (curCor[i] == null && !isFinishAll)
                 {
                     curCor[i] = StartCoroutine(Calculate(CurSceneName, NextSceneName, MinValueNumber, i));
                     // Each job claims a level pair and advances at once, so the other coroutines
@@ -112,7 +115,7 @@ namespace Albevo
             }
             foreach (var threadOn in threads)
             {
-                if (threadOn.IsFinish)
+                if (threadOn.IsFinish && !isFinishAll)
                 {
                     Debug.Log(count += 1);
                     TextAsset regionFile;

@@ -199,7 +199,7 @@ namespace Game.Tests
             Engine.SceneLoader = index => new GameObject("Scene " + index);
             root.GetComponentInChildren<EscapeEventStack>().LoadScene(2);
             Assert.Equal(2, Engine.LoadedScene);
-            Assert.True(GameObject.FindObjectsOfType<Transform>().Any(t => t.name == "Scene 2"));
+            Assert.Contains(GameObject.FindObjectsOfType<Transform>(), t => t.name == "Scene 2");
             Engine.SceneLoader = null;
             NoExceptions();
         }

@@ -82,7 +82,7 @@ namespace Game.Tests
             lost.AnimatorSetTrue("Open");
             Assert.True(lost.GetComponent<Animator>().GetBool("Open"));
             lost.InstGameObject(Engine.Prefab("Spark"));
-            Assert.Single(Object.FindObjectsOfType<Transform>().Where(t => t.name == "Spark(Clone)"));
+            Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "Spark(Clone)");
             lost.DestroyGameObject(a);
             Engine.Frame();
             Assert.True(a == null);
