@@ -52,7 +52,6 @@ namespace Albevo
             {
                 Action end = onEnd;
                 onEnd = null;
-                Destroy(this);
                 end();
                 return;
             }

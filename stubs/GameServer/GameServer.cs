@@ -5,7 +5,6 @@
 //   admin host: mail/add
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -99,7 +98,7 @@ namespace GameServer
                     stream.Write(bytes, 0, bytes.Length);
                     stream.Write(reply, 0, reply.Length);
                 }
-                catch (IOException) { }
+                catch (Exception) { }
             }
         }
 

@@ -19,16 +19,13 @@ namespace UnityEngine
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
     public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Unknown = 42 }
     public enum RuntimePlatform { WindowsEditor = 7, Android = 11, LinuxPlayer = 13 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum TextureFormat { ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, Mouse0 = 323 }
+    public enum KeyCode { None = 0, Escape = 27, Space = 32, Mouse0 = 323 }
 
     public static class Debug
     {
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
         public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
-        public static void LogWarning(object message) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
@@ -55,14 +52,13 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> pending = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
         public static int touchCount { get; internal set; }
-        public static Vector3 mousePosition { get; internal set; }
         public static bool anyKeyDown { get { return down.Count > 0; } }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
         internal static void Press(KeyCode key) { pending.Add(key); }
         internal static void BeginFrame() { down.Clear(); down.UnionWith(pending); pending.Clear(); }
         internal static void EndFrame() { down.Clear(); }
-        internal static void Reset() { pending.Clear(); down.Clear(); touchCount = 0; mousePosition = Vector3.zero; }
+        internal static void Reset() { pending.Clear(); down.Clear(); touchCount = 0; }
     }
 
     public static partial class Engine
@@ -78,7 +74,6 @@ namespace UnityEngine
     {
         public static int targetFrameRate = -1;
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static void Quit() { Engine.QuitRequested = true; }
 
         public static string persistentDataPath
@@ -147,7 +142,7 @@ namespace UnityEngine
                         var p = line.Split('\t');
                         if (p.Length != 3) continue;
                         string key = Unescape(p[1]), v = Unescape(p[2]);
-                        values[key] = p[0] == "i" ? (object)int.Parse(v) : p[0] == "f" ? (object)float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : v;
+                        values[key] = p[0] == "i" ? (object)int.Parse(v) : v;
                     }
                 return values;
             }
@@ -169,10 +164,8 @@ namespace UnityEngine
         static void Put(string key, object value) { Values[key] = value; Save(); }
 
         public static void SetInt(string key, int value) { Put(key, value); }
-        public static void SetFloat(string key, float value) { Put(key, value); }
         public static void SetString(string key, string value) { Put(key, value); }
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0) { return Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
@@ -180,8 +173,7 @@ namespace UnityEngine
 
         public static void Save()
         {
-            var lines = Values.Select(p => (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + Escape(p.Key) + "\t" +
-                Escape(p.Value is float f ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : p.Value.ToString()));
+            var lines = Values.Select(p => (p.Value is int ? "i" : "s") + "\t" + Escape(p.Key) + "\t" + Escape(p.Value.ToString()));
             File.WriteAllLines(FilePath, lines);
         }
 
@@ -250,7 +242,6 @@ namespace UnityEngine
         readonly string path;
         internal TextAsset(string file) { path = file; name = Path.GetFileNameWithoutExtension(file); }
         public string text { get { return File.ReadAllText(path); } }
-        public byte[] bytes { get { return File.ReadAllBytes(path); } }
     }
 
     public class Sprite : Object
@@ -297,7 +288,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; }
     }
 
     public class AudioListener : Behaviour
@@ -312,15 +302,9 @@ namespace UnityEngine
         public bool GetBool(string name) { return bools.TryGetValue(name, out var b) && b; }
         public void SetBool(string name, bool value) { bools[name] = value; }
         public void SetTrigger(string name) { bools[name] = true; }
-        public void ResetTrigger(string name) { bools[name] = false; }
     }
 
-    public class ParticleSystem : Component
-    {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-    }
+    public class ParticleSystem : Component { }
 
     /// <summary>An orthographic camera looking down the z axis.</summary>
     public class Camera : Behaviour
@@ -354,11 +338,9 @@ namespace UnityEngine
         }
     }
 
-    public sealed class GUILayoutOption { }
-
     public static class GUILayout
     {
-        public static string TextArea(string text, params GUILayoutOption[] options)
+        public static string TextArea(string text)
         {
             Engine.GuiDraws.Add("TextArea \"" + text + "\"");
             return text;
@@ -372,8 +354,6 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -404,7 +384,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation = true;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -69,11 +69,10 @@ namespace UnityEngine
                 }
                 using (var response = (HttpWebResponse)request.GetResponse()) Read(response);
             }
-            catch (WebException ex)
+            catch (WebException ex) when (ex.Response is HttpWebResponse response)
             {
-                var response = ex.Response as HttpWebResponse;
-                if (response != null) using (response) Read(response);
-                errorText = response != null ? (int)response.StatusCode + " " + response.StatusDescription : ex.Message;
+                errorText = (int)response.StatusCode + " " + response.StatusDescription;
+                try { using (response) Read(response); } catch (Exception) { }
             }
             catch (Exception ex)
             {

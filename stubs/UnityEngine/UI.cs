@@ -15,9 +15,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] internal List<Delegate> listeners = new List<Delegate>();
 
-        public void RemoveAllListeners() { listeners.Clear(); }
-        public int GetListenerCount() { return listeners.Count; }
-
         /// <summary>Each listener's exception is logged and the next listener still runs.</summary>
         protected void InvokeAll(params object[] args)
         {
@@ -29,7 +26,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void Invoke() { InvokeAll(); }
     }
 
@@ -37,7 +33,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void Invoke(T0 arg0) { InvokeAll(arg0); }
     }
 }
@@ -61,7 +56,6 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position;
-        public Vector2 pressPosition;
         public Vector2 delta;
         public Vector2 scrollDelta;
         public Camera pressEventCamera { get { return Camera.main; } }
@@ -125,7 +119,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] bool m_Interactable = true;
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public bool IsInteractable() { return m_Interactable; }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -136,7 +129,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable()) m_OnClick.Invoke();
+            if (IsActive() && interactable) m_OnClick.Invoke();
         }
     }
 
@@ -150,7 +143,7 @@ namespace UnityEngine.UI
             get { return m_IsOn; }
             set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
         }
-        public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
+        public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && interactable) isOn = !isOn; }
     }
 
     public class InputField : Selectable
@@ -177,13 +170,9 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
         public RectTransform content;
-        public bool horizontal = true;
-        public bool vertical = true;
         [SerializeField] Vector2 m_NormalizedPosition;
 
         public float horizontalNormalizedPosition { get { return m_NormalizedPosition.x; } set { m_NormalizedPosition.x = value; } }
-        public float verticalNormalizedPosition { get { return m_NormalizedPosition.y; } set { m_NormalizedPosition.y = value; } }
-        public Vector2 normalizedPosition { get { return m_NormalizedPosition; } set { m_NormalizedPosition = value; } }
 
         Vector2 Overflow
         {
@@ -202,13 +191,12 @@ namespace UnityEngine.UI
         {
             if (!IsActive()) return;
             var o = Overflow;
-            if (horizontal) m_NormalizedPosition.x -= eventData.delta.x / o.x;
-            if (vertical) m_NormalizedPosition.y -= eventData.delta.y / o.y;
+            m_NormalizedPosition.x -= eventData.delta.x / o.x;
+            m_NormalizedPosition.y -= eventData.delta.y / o.y;
         }
         public virtual void OnScroll(PointerEventData data)
         {
-            if (!IsActive()) return;
-            if (vertical) m_NormalizedPosition.y += data.scrollDelta.y / Overflow.y;
+            if (IsActive()) m_NormalizedPosition.y += data.scrollDelta.y / Overflow.y;
         }
     }
 }

@@ -54,6 +54,19 @@ namespace Game.Tests
 
         static Text Label(string name, GameObject parent) { return PlayScene.Make<Text>(name, parent); }
 
+        /// <summary>A rank list's row prefab, with three texts.</summary>
+        static RankTopItem TopItem()
+        {
+            var item = Engine.Prefab("TopItem").AddComponent<RankTopItem>();
+            Engine.Set(item, "itemTexts", new[] { "A", "B", "C" }.Select(n =>
+            {
+                var text = new GameObject(n).AddComponent<Text>();
+                text.transform.SetParent(item.transform);
+                return text;
+            }).ToArray());
+            return item;
+        }
+
         static DataNeedSend Player(string id, int progress, params (string level, int step)[] steps)
         {
             return new DataNeedSend { user_id = id, progress = progress, achievement = 0, data = steps.ToDictionary(s => s.level, s => s.step) };
@@ -130,13 +143,7 @@ namespace Game.Tests
             Engine.Set(progressRank, "rankText", rankTexts[0]);
             Engine.Set(progressRank, "rankPercentText", rankTexts[1]);
             Engine.Set(progressRank, "achievementText", rankTexts[2]);
-            var item = Engine.Prefab("TopItem").AddComponent<RankTopItem>();
-            Engine.Set(item, "itemTexts", new[] { "A", "B", "C" }.Select(n =>
-            {
-                var text = new GameObject(n).AddComponent<Text>();
-                text.transform.SetParent(item.transform);
-                return text;
-            }).ToArray());
+            var item = TopItem();
             var top = PlayScene.Make<ProgressTopNB>("ProgressTop", root);
             var grid = Label("Grid", root).GetComponent<RectTransform>();
             Engine.Set(top, "gridLayoutTran", grid);
@@ -171,13 +178,7 @@ namespace Game.Tests
             var rank = PlayScene.Make<SceneRankNB>("SceneRank", root);
             foreach (var (field, text) in new[] { "rankText", "rankPercentText", "stepText", "sceneText" }.Zip(texts, (f, t) => (f, t)))
                 Engine.Set(rank, field, text);
-            var item = Engine.Prefab("TopItem").AddComponent<RankTopItem>();
-            Engine.Set(item, "itemTexts", new[] { "A", "B", "C" }.Select(n =>
-            {
-                var text = new GameObject(n).AddComponent<Text>();
-                text.transform.SetParent(item.transform);
-                return text;
-            }).ToArray());
+            var item = TopItem();
             var top = PlayScene.Make<SceneTopNB>("SceneTop", root);
             var grid = Label("Grid", root).GetComponent<RectTransform>();
             Engine.Set(top, "gridLayoutTran", grid);
@@ -226,11 +227,11 @@ namespace Game.Tests
             Engine.Set(levels, "sceneTopNB", top);
             scroll.OnValueChanged.AddListener(levels.MoveTo);
             root.SetActive(true);
-            WaitFor(() => RequestsTo("checkpoint/rank") == 1);
+            WaitFor(() => RequestsTo("checkpoint/rank") == 1 && RequestsTo("checkpoint/top") == 1);
             Assert.Equal("1001", server.Requests.Last(r => r.Key == "checkpoint/top").Value["checkpoint"]);
 
             Engine.Drag(scroll.gameObject, new Vector2(540, 900), new Vector2(670, 900));
-            WaitFor(() => RequestsTo("checkpoint/rank") == 2 && scroll.CurValue == 100f);
+            WaitFor(() => RequestsTo("checkpoint/rank") == 2 && RequestsTo("checkpoint/top") == 2 && scroll.CurValue == 100f);
             Assert.Equal("1002", server.Requests.Last(r => r.Key == "checkpoint/rank").Value["checkpoint"]);
             Assert.Equal("1002", server.Requests.Last(r => r.Key == "checkpoint/top").Value["checkpoint"]);
             Assert.Equal(Color.white, levels.transform.GetChild(1).GetComponent<Text>().color);

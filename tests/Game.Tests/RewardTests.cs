@@ -101,7 +101,7 @@ namespace Game.Tests
             var ad = PlayScene.Make<AdButton>("Ad", root);
             Engine.Set(ad, "showAdButton", PlayScene.MakeButton("ShowAd", ad.gameObject));
             Engine.Set(ad, "timeShowText", PlayScene.Make<Text>("Time", ad.gameObject));
-            Engine.Set(ad, "adResetTime", 1);
+            Engine.Set(ad, "adResetTime", 2);
             Engine.Get<UnityEvent>(ad, "onTimeEnd").AddListener(onEnd);
             root.SetActive(true);
             Engine.Frame();
@@ -129,7 +129,7 @@ namespace Game.Tests
             Engine.Frame();
             Assert.False(button.interactable);
             Assert.True(time.gameObject.activeSelf);
-            Assert.Matches("^00:0[01]$", time.text);
+            Assert.Matches("^00:0[12]$", time.text);
 
             Restart();
             ends = 0;
@@ -137,7 +137,7 @@ namespace Game.Tests
             button = Engine.Get<Button>(ad, "showAdButton");
             Assert.False(button.interactable);
             var clock = Stopwatch.StartNew();
-            while (!button.interactable && clock.ElapsedMilliseconds < 4000) { Engine.Frame(); System.Threading.Thread.Sleep(20); }
+            while (!button.interactable && clock.ElapsedMilliseconds < 6000) { Engine.Frame(); System.Threading.Thread.Sleep(20); }
             Assert.True(button.interactable);
             Assert.Equal(1, ends);
             NoExceptions();

@@ -30,12 +30,17 @@ namespace Game.Tests
         protected static void Restart()
         {
             Engine.Reset();
+            // Static constructors run again; readonly statics keep their objects, as compiled code
+            // may hold them, and the compiler's own lambda caches are left alone.
             foreach (var type in typeof(GameDataManager).Assembly.GetTypes())
             {
-                if (type.ContainsGenericParameters) continue;
-                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (!field.IsLiteral && !field.IsInitOnly && !field.FieldType.IsValueType) field.SetValue(null, null);
+                if (type.ContainsGenericParameters || type.FullName.Contains("<")) continue;
+                var fields = type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral).ToList();
+                var kept = fields.Where(f => f.IsInitOnly).Select(f => new { f, value = f.GetValue(null) }).ToList();
+                foreach (var field in fields)
+                    if (!field.IsInitOnly && !field.FieldType.IsValueType) field.SetValue(null, null);
                 type.TypeInitializer?.Invoke(null, null);
+                foreach (var k in kept) k.f.SetValue(null, k.value);
             }
         }
 

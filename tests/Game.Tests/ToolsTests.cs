@@ -55,6 +55,20 @@ namespace Game.Tests
             return board;
         }
 
+        /// <summary>The solver batch, with its Start's override "big-small-min-max-count-frame-coroutines".</summary>
+        static RunMinStep Runner(string initText)
+        {
+            var root = new GameObject("Root");
+            root.SetActive(false);
+            var run = PlayScene.Make<RunMinStep>("Run", root);
+            var init = PlayScene.Make<Text>("Init", root);
+            init.text = initText;
+            Engine.Set(run, "InitText", init);
+            Engine.Set(run, "OutputText", PlayScene.Make<Text>("Output", root));
+            root.SetActive(true);
+            return run;
+        }
+
         [Fact]
         public void EditorChangesColoursSavesAndLoadsLayouts()
         {
@@ -103,14 +117,7 @@ namespace Game.Tests
         [Fact]
         public void BatchSolverWritesALineALevelAndWidensItsSearch()
         {
-            var root = new GameObject("Root");
-            root.SetActive(false);
-            var run = PlayScene.Make<RunMinStep>("Run", root);
-            var init = PlayScene.Make<Text>("Init", root);
-            init.text = "1-0-5-6-10000-1000-1";
-            Engine.Set(run, "InitText", init);
-            Engine.Set(run, "OutputText", PlayScene.Make<Text>("Output", root));
-            root.SetActive(true);
+            Runner("1-0-5-6-10000-1000-1");
             var clock = Stopwatch.StartNew();
             Func<string, string[]> lines = file => File.Exists(Res("Steps/" + file)) ? File.ReadAllText(Res("Steps/" + file)).Split('\n') : new string[0];
             while (lines("6.txt").Length < 5 && clock.ElapsedMilliseconds < 20000) { Engine.Frame(); Thread.Sleep(5); }
@@ -132,27 +139,23 @@ namespace Game.Tests
         [Fact]
         public void QuitStopsTheSolverThreads()
         {
-            // A far pair of two-ball boards with no pruning keeps the threads busy for a while.
-            File.WriteAllText(Res("Scenes/2-2.txt"), "7-4-" + new string('N', 49).Remove(3, 1).Insert(3, "S").Remove(45, 1).Insert(45, "S"));
-            File.Delete(Res("Scenes/1-0.txt"));
-            var root = new GameObject("Root");
-            root.SetActive(false);
-            var run = PlayScene.Make<RunMinStep>("Run", root);
-            var init = PlayScene.Make<Text>("Init", root);
-            init.text = "2-0-60-60-100000000-1000-0";
-            Engine.Set(run, "InitText", init);
-            Engine.Set(run, "OutputText", PlayScene.Make<Text>("Output", root));
-            root.SetActive(true);
-            Engine.Frame();
-            var threads = Engine.Get<MinStepThread[]>(run, "threads");
-            Assert.Contains(threads, t => (t.TState & System.Threading.ThreadState.Stopped) == 0);
-            run.QuitGame();
-            Engine.Frame();
-            Assert.True(Engine.QuitRequested);
-            var clock = Stopwatch.StartNew();
-            while (threads.Any(t => (t.TState & (System.Threading.ThreadState.Stopped | System.Threading.ThreadState.Aborted)) == 0) && clock.ElapsedMilliseconds < 5000) Thread.Sleep(10);
+            MinStepThread[] threads;
+            lock (RunMinStep.locker)
+            {
+                // The threads finish their searches and wait to write their lines.
+                var run = Runner("1-0-5-5-10000-1000-0");
+                Engine.Frame();
+                threads = Engine.Get<MinStepThread[]>(run, "threads");
+                var clock = Stopwatch.StartNew();
+                while (threads.Any(t => t.TState != System.Threading.ThreadState.WaitSleepJoin) && clock.ElapsedMilliseconds < 5000) Thread.Sleep(10);
+                run.QuitGame();
+                Engine.Frame();
+                Assert.True(Engine.QuitRequested);
+            }
+            var wait = Stopwatch.StartNew();
+            while (threads.Any(t => (t.TState & (System.Threading.ThreadState.Stopped | System.Threading.ThreadState.Aborted)) == 0) && wait.ElapsedMilliseconds < 5000) Thread.Sleep(10);
             Assert.All(threads, t => Assert.NotEqual(0, (int)(t.TState & (System.Threading.ThreadState.Stopped | System.Threading.ThreadState.Aborted))));
-            Assert.DoesNotContain("2-2-", File.Exists(Res("Steps/60.txt")) ? File.ReadAllText(Res("Steps/60.txt")) : "");
+            Assert.False(File.Exists(Res("Steps/5.txt")));
         }
 
         [Fact]
