@@ -34,7 +34,7 @@ namespace UnityEngine
         {
             string text = message == null ? "Null" : message.ToString();
             lock (Engine.Log) Engine.Log.Add(new KeyValuePair<LogType, string>(type, text));
-            if (Engine.EchoLog || Environment.GetEnvironmentVariable("UNITY_LOG") == "1") Console.Error.WriteLine("[" + type + "] " + text);
+            if (Environment.GetEnvironmentVariable("UNITY_LOG") == "1") Console.Error.WriteLine("[" + type + "] " + text);
         }
     }
 
