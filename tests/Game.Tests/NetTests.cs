@@ -54,9 +54,11 @@ namespace Game.Tests
 
         static Text Label(string name, GameObject parent) { return PlayScene.Make<Text>(name, parent); }
 
-        /// <summary>A rank list's row prefab, with three texts.</summary>
-        static RankTopItem TopItem()
+        /// <summary>A top list with its grid and a row prefab of three texts.</summary>
+        T TopList<T>(out RectTransform grid) where T : NetBehaviour
         {
+            var top = PlayScene.Make<T>(typeof(T).Name, root);
+            grid = Label("Grid", root).GetComponent<RectTransform>();
             var item = Engine.Prefab("TopItem").AddComponent<RankTopItem>();
             Engine.Set(item, "itemTexts", new[] { "A", "B", "C" }.Select(n =>
             {
@@ -64,7 +66,9 @@ namespace Game.Tests
                 text.transform.SetParent(item.transform);
                 return text;
             }).ToArray());
-            return item;
+            Engine.Set(top, "gridLayoutTran", grid);
+            Engine.Set(top, "rankTopItemPrefab", item);
+            return top;
         }
 
         static DataNeedSend Player(string id, int progress, params (string level, int step)[] steps)
@@ -143,11 +147,7 @@ namespace Game.Tests
             Engine.Set(progressRank, "rankText", rankTexts[0]);
             Engine.Set(progressRank, "rankPercentText", rankTexts[1]);
             Engine.Set(progressRank, "achievementText", rankTexts[2]);
-            var item = TopItem();
-            var top = PlayScene.Make<ProgressTopNB>("ProgressTop", root);
-            var grid = Label("Grid", root).GetComponent<RectTransform>();
-            Engine.Set(top, "gridLayoutTran", grid);
-            Engine.Set(top, "rankTopItemPrefab", item);
+            TopList<ProgressTopNB>(out var grid);
             root.SetActive(true);
             GameDataManager.SetSceneStep(1001, 4, 2);
 
@@ -178,11 +178,7 @@ namespace Game.Tests
             var rank = PlayScene.Make<SceneRankNB>("SceneRank", root);
             foreach (var (field, text) in new[] { "rankText", "rankPercentText", "stepText", "sceneText" }.Zip(texts, (f, t) => (f, t)))
                 Engine.Set(rank, field, text);
-            var item = TopItem();
-            var top = PlayScene.Make<SceneTopNB>("SceneTop", root);
-            var grid = Label("Grid", root).GetComponent<RectTransform>();
-            Engine.Set(top, "gridLayoutTran", grid);
-            Engine.Set(top, "rankTopItemPrefab", item);
+            var top = TopList<SceneTopNB>(out var grid);
             root.SetActive(true);
             GameDataManager.SetSceneStep(1001, 4, 2);
 
