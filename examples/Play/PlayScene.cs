@@ -27,6 +27,7 @@ namespace Play
         public TipsCardController TipsCards;
         public AchievementModItem Achievements;
         public readonly List<string> Levels = new List<string>();
+        public readonly List<int> LevelIndices = new List<int>();
 
         public static Sprite Art(string name)
         {
@@ -41,6 +42,12 @@ namespace Play
             go.transform.SetParent(parent.transform, false);
             go.SetActive(active);
             return go.AddComponent<T>();
+        }
+
+        /// <summary>A screen that stays hidden until the game shows it.</summary>
+        static GameObject Panel(string name, GameObject parent)
+        {
+            return Make<RectTransform>(name, parent, false).gameObject;
         }
 
         public static Button MakeButton(string name, GameObject parent, params UnityAction[] onClick)
@@ -90,6 +97,14 @@ namespace Play
         public static PlayScene Build()
         {
             var s = new PlayScene();
+            // The levels object wakes first, so the game's own level list names the flowers.
+            var menuObj = new GameObject("Menu");
+            var scenes = menuObj.AddComponent<ScenesData>();
+            s.Menu = menuObj.AddComponent<MenuOrder>();
+            menuObj.AddComponent<Button>();
+            s.Levels.AddRange(ScenesData.GetAllSceneName());
+            s.LevelIndices.AddRange(ScenesData.GetAllSceneIndex());
+
             var root = s.Root = new GameObject("Scene");
             root.SetActive(false);
 
@@ -106,9 +121,7 @@ namespace Play
             Engine.Set(audio, "audioList", clips.Select(c => new AudioData.OneAudio { audioName = c, audioClip = AudioClip.Create(c, 1, 1, 44100, false) }).ToList());
 
             // The tip cards, their count and the menu that uses one.
-            var cardMenu = s.CardMenu = new GameObject("CardMenu");
-            cardMenu.transform.SetParent(root.transform);
-            cardMenu.SetActive(false);
+            var cardMenu = s.CardMenu = Panel("CardMenu", root);
             var cards = s.TipsCards = Make<TipsCardController>("TipsCards", root);
             s.Cards = Make<Text>("CardCount", cards.gameObject);
             Engine.Set(cards, "regionTipsCardNum", 3);
@@ -117,16 +130,8 @@ namespace Play
             Engine.Set(cards, "useTipsCardButton", MakeButton("UseCard", cardMenu, cards.UseTipsCard, () => cardMenu.SetActive(false)));
             MakeButton("CloseCards", cardMenu, () => cardMenu.SetActive(false));
 
-            var menuObj = new GameObject("Menu");
-            menuObj.transform.SetParent(root.transform);
-            var scenes = menuObj.AddComponent<ScenesData>();
-            s.Menu = menuObj.AddComponent<MenuOrder>();
-            menuObj.AddComponent<Button>();
-
             // The play screen: both boards, the style buttons, the step counter and the finish check.
-            var game = s.GameScreen = new GameObject("GameScreen");
-            game.transform.SetParent(root.transform);
-            game.SetActive(false);
+            var game = s.GameScreen = Panel("GameScreen", root);
             game.AddComponent<ProgressEnable>();
             s.Cur = Board("Board", game, ButtonListening.ListenEvent.ROTATE, -400);
             s.Target = Board("Target", game, ButtonListening.ListenEvent.NOTHING, 400);
@@ -149,9 +154,7 @@ namespace Play
             MakeButton("Undo", game, s.Cur.undo);
 
             // The AI hint: its button, the introduction shown once, and the solver.
-            var aiIntro = s.AiIntro = new GameObject("AiIntro");
-            aiIntro.transform.SetParent(root.transform);
-            aiIntro.SetActive(false);
+            var aiIntro = s.AiIntro = Panel("AiIntro", root);
             MakeButton("OK", aiIntro, s.Menu.NoAi);
             var teacher = Make<MinStepTeacher>("Teacher", game);
             var shower = teacher.gameObject.AddComponent<MinStepShower>();
@@ -170,9 +173,7 @@ namespace Play
             Engine.Set(s.Menu, "AiIntroduce", aiIntro);
 
             // The stars towards the next card, and the offer of a second card for an ad.
-            var doubleCards = s.DoubleCards = new GameObject("DoubleCards");
-            doubleCards.transform.SetParent(root.transform);
-            doubleCards.SetActive(false);
+            var doubleCards = s.DoubleCards = Panel("DoubleCards", root);
             var twice = doubleCards.AddComponent<DoubleTipCards>();
             Engine.Set(twice, "plusOneText", Make<Text>("PlusOne", doubleCards));
             MakeButton("WatchAd", doubleCards, twice.SeeAdToGetDouble);
@@ -190,9 +191,7 @@ namespace Play
             MakeButton("Restart", game, s.Menu.restart);
 
             // The finish screen: stars, the upload and the rank on this level.
-            var finishScreen = s.FinishScreen = new GameObject("FinishScreen");
-            finishScreen.transform.SetParent(root.transform);
-            finishScreen.SetActive(false);
+            var finishScreen = s.FinishScreen = Panel("FinishScreen", root);
             var finish = finishScreen.AddComponent<FinishScene>();
             s.Star = Make<Image>("Star", finishScreen);
             Engine.Set(finish, "curLayout", s.Cur);
@@ -208,9 +207,7 @@ namespace Play
             Engine.Get<UnityEvent>(rewards, "onEnable").AddListener(ach.FillSprite);
 
             // The unlock menu.
-            var unlockScreen = s.UnlockScreen = new GameObject("UnlockScreen");
-            unlockScreen.transform.SetParent(root.transform);
-            unlockScreen.SetActive(false);
+            var unlockScreen = s.UnlockScreen = Panel("UnlockScreen", root);
             var unlock = unlockScreen.AddComponent<UnlockMenu>();
             Engine.Set(unlock, "introText", Make<Text>("Intro", unlockScreen).gameObject);
             Engine.Set(unlock, "introTextAfterClose", Make<Text>("IntroAfterClose", unlockScreen).gameObject);
@@ -221,22 +218,11 @@ namespace Play
             MakeButton("NextChapter", unlockScreen, unlock.UnlockNextChapter, s.Menu.HideUnlockMenu);
             MakeButton("UnlockAll", unlockScreen, unlock.UnlockAll);
 
-            var allFinish = s.AllFinishScreen = new GameObject("AllFinishScreen");
-            allFinish.transform.SetParent(root.transform);
-            allFinish.SetActive(false);
+            var allFinish = s.AllFinishScreen = Panel("AllFinishScreen", root);
 
             // The second select screen: a flower for each level, and the start button.
-            var select = s.SelectScreen = new GameObject("SelectScreen");
-            select.transform.SetParent(root.transform);
-            select.SetActive(false);
+            var select = s.SelectScreen = Panel("SelectScreen", root);
             var chooser = select.AddComponent<ScondSelectScene>();
-            foreach (var asset in Resources.LoadAll<TextAsset>(SaveLayout.directory))
-            {
-                var parts = asset.name.Split('-');
-                if (parts.Length >= 2 && int.TryParse(parts[0], out int b) && int.TryParse(parts[1], out int sm) && sm != 0) s.Levels.Add(asset.name);
-            }
-            s.Levels.Sort((x, y) => ScenesData.ToSceneIndex(int.Parse(x.Split('-')[0]), int.Parse(x.Split('-')[1]))
-                .CompareTo(ScenesData.ToSceneIndex(int.Parse(y.Split('-')[0]), int.Parse(y.Split('-')[1]))));
             var flowers = s.Levels.Select(level =>
             {
                 var flower = MakeButton(level, select).gameObject.AddComponent<SceneFlower>();
@@ -326,7 +312,7 @@ namespace Play
                 sb.AppendLine("Buttons: " + string.Join(" ", Object.FindObjectsOfType<ButtonImage>().Select(b => b.name + (b.enabled ? "" : "(off)"))));
             }
             if (SelectScreen.activeInHierarchy)
-                sb.AppendLine("Levels: " + string.Join(" ", Levels.Select(l => GameProgress.CheckCanPlay(ScenesData.ToSceneIndex(int.Parse(l.Split('-')[0]), int.Parse(l.Split('-')[1]))) ? l : l + "(locked)")));
+                sb.AppendLine("Levels: " + string.Join(" ", Levels.Zip(LevelIndices, (l, i) => GameProgress.CheckCanPlay(i) ? l : l + "(locked)")));
             var screens = new List<string>();
             foreach (var pair in new[] { ("select", SelectScreen), ("play", GameScreen), ("finish", FinishScreen), ("unlock", UnlockScreen), ("all finished", AllFinishScreen),
                 ("AI introduction", AiIntro), ("use a tip card", CardMenu), ("second card for an ad", DoubleCards) })

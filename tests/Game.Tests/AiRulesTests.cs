@@ -36,16 +36,8 @@ namespace Game.Tests
             var specials = new[] { (1, 1), (2, 1), (2, 3), (3, 3), (4, 4) };
             foreach (var style in new[] { RevolveStyle.Clockwise, RevolveStyle.Anticlockwise, RevolveStyle.Opposite })
             {
-                var board = PlayScene.Make<Sixangles>("Board", root, false);
-                board.GetComponent<ColorList>().list = Enumerable.Range(0, 3).Select(i =>
-                {
-                    var ball = Engine.Prefab("Ball");
-                    ball.AddComponent<UnityEngine.UI.Button>();
-                    return new ColorList.PrefabOfStyle { color = (ColorList.ColorStyle)i, prefab = ball };
-                }).ToList();
-                board.newArrayByRC(7, 4);
+                var board = MakeBoard(root, ButtonListening.ListenEvent.ROTATE, ColorList.ColorStyle.NORMAL, ColorList.ColorStyle.SPECIAL);
                 foreach (var (r, c) in specials) board[r][c].color = ColorList.ColorStyle.SPECIAL;
-                board.gameObject.SetActive(true);
                 Engine.Frame();
                 var before = MinStepShower.ToOneLayout(board.ToString().Split('-')[2]);
                 board.rotateSA(2, 2, MinStepShower.RS2SRS(style));

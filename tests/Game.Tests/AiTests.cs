@@ -13,15 +13,6 @@ namespace Game.Tests
     /// <summary>The AI hint and the tip cards, through the scene as the example builds it.</summary>
     public class AiTests : TestBase
     {
-        static PlayScene StartLevel(string level, int progress = 0)
-        {
-            var scene = PlayScene.Build();
-            if (progress > 0) GameProgress.Instance.SaveProgress(progress);
-            scene.Click(level);
-            scene.Click("Start");
-            return scene;
-        }
-
         [Fact]
         public void HintNeedsACardAndItsLevelSavesNoStar()
         {

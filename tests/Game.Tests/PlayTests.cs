@@ -9,14 +9,6 @@ namespace Game.Tests
     /// <summary>The play screen's jobs, through the scene as the example builds it.</summary>
     public class PlayTests : TestBase
     {
-        static PlayScene StartLevel(string level)
-        {
-            var scene = PlayScene.Build();
-            Assert.True(scene.Click(level));
-            Assert.True(scene.Click("Start"));
-            return scene;
-        }
-
         static string Specials(Sixangles board)
         {
             return string.Join(" ", Enumerable.Range(0, 49).Where(k => board[k / 7][k % 7].color == ColorList.ColorStyle.SPECIAL).Select(k => k / 7 + "," + k % 7));

@@ -2,7 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Albevo;
+using Play;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -42,6 +45,31 @@ namespace Game.Tests
                 type.TypeInitializer?.Invoke(null, null);
                 foreach (var k in kept) k.f.SetValue(null, k.value);
             }
+        }
+
+        /// <summary>Builds the example's scene, saves the progress given, and starts the level.</summary>
+        protected static PlayScene StartLevel(string level, int progress = 0)
+        {
+            var scene = PlayScene.Build();
+            if (progress > 0) GameProgress.Instance.SaveProgress(progress);
+            Assert.True(scene.Click(level));
+            Assert.True(scene.Click("Start"));
+            return scene;
+        }
+
+        /// <summary>A 7 x 4 board of blank tiles, to be coloured before its first frame, with a ball prefab for each colour.</summary>
+        protected static Sixangles MakeBoard(GameObject root, ButtonListening.ListenEvent listen, params ColorList.ColorStyle[] colours)
+        {
+            var board = PlayScene.Make<Sixangles>("Board", root);
+            board.listenEvent = listen;
+            board.newArrayByRC(7, 4);
+            board.GetComponent<ColorList>().list = colours.Select(c =>
+            {
+                var ball = Engine.Prefab(c.ToString());
+                ball.AddComponent<Button>();
+                return new ColorList.PrefabOfStyle { color = c, prefab = ball };
+            }).ToList();
+            return board;
         }
 
         protected static T Add<T>(string name, Transform parent = null) where T : Component

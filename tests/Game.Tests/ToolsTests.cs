@@ -41,20 +41,6 @@ namespace Game.Tests
 
         static OneLayout Layout(string level) { return MinStepShower.ToOneLayout(Resources.Load<TextAsset>("Scenes/" + level).text.Split('-')[2]); }
 
-        static Sixangles Board(GameObject root, ButtonListening.ListenEvent listen, params ColorList.ColorStyle[] colours)
-        {
-            var board = PlayScene.Make<Sixangles>("Board", root);
-            board.listenEvent = listen;
-            board.newArrayByRC(7, 4);
-            board.GetComponent<ColorList>().list = colours.Select(c =>
-            {
-                var ball = Engine.Prefab(c.ToString());
-                ball.AddComponent<Button>();
-                return new ColorList.PrefabOfStyle { color = c, prefab = ball };
-            }).ToList();
-            return board;
-        }
-
         /// <summary>The solver batch, with its Start's override "big-small-min-max-count-frame-coroutines".</summary>
         static RunMinStep Runner(string initText)
         {
@@ -75,7 +61,7 @@ namespace Game.Tests
             var root = new GameObject("Root");
             root.SetActive(false);
             PlayScene.Make<UnityEngine.EventSystems.EventSystem>("EventSystem", root);
-            var board = Board(root, ButtonListening.ListenEvent.CHANGE_COLOR, ColorList.ColorStyle.NORMAL, ColorList.ColorStyle.SPECIAL);
+            var board = MakeBoard(root, ButtonListening.ListenEvent.CHANGE_COLOR, ColorList.ColorStyle.NORMAL, ColorList.ColorStyle.SPECIAL);
             var save = PlayScene.Make<SaveLayout>("Save", root);
             save.sa = board;
             save.txtName = PlayScene.Make<Text>("Name", root);
@@ -163,7 +149,7 @@ namespace Game.Tests
         {
             var root = new GameObject("Root");
             root.SetActive(false);
-            var board = Board(root, ButtonListening.ListenEvent.NOTHING, ColorList.ColorStyle.NORMAL, ColorList.ColorStyle.SPECIAL);
+            var board = MakeBoard(root, ButtonListening.ListenEvent.NOTHING, ColorList.ColorStyle.NORMAL, ColorList.ColorStyle.SPECIAL);
             var demo = PlayScene.Make<MinStep>("Demo", root);
             Engine.Set(demo, "six", board);
             root.SetActive(true);
@@ -196,7 +182,7 @@ namespace Game.Tests
             var root = new GameObject("Root");
             foreach (var style in new[] { RevolveStyle.Clockwise, RevolveStyle.Anticlockwise, RevolveStyle.Opposite })
             {
-                var board = Board(root, ButtonListening.ListenEvent.NOTHING, ColorList.ColorStyle.NORMAL, ColorList.ColorStyle.SPECIAL);
+                var board = MakeBoard(root, ButtonListening.ListenEvent.NOTHING, ColorList.ColorStyle.NORMAL, ColorList.ColorStyle.SPECIAL);
                 var specials = new[] { new RCIndex(1, 1), new RCIndex(2, 1), new RCIndex(2, 3), new RCIndex(3, 3), new RCIndex(4, 4) };
                 foreach (var n in specials) board[n.R][n.C].color = ColorList.ColorStyle.SPECIAL;
                 Engine.Frame();
