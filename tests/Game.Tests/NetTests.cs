@@ -100,6 +100,17 @@ namespace Game.Tests
             WaitFor(() => RequestsTo("user/upload") == 3);
             Assert.Equal(new Dictionary<string, int> { { "1001", 4 } }, LastUpload().data);
             Assert.Equal(4, server.User(DeviceId).data["1001"]);
+
+            // Sent while the server is unreachable, the level goes with the next upload.
+            WaitFor(() => send.GetComponent<WWWBehaviour>() == null);
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:1");
+            GameDataManager.SetSceneStep(1003, 6, 2);
+            send.Post();
+            WaitFor(() => Engine.Log.Any(l => l.Value.StartsWith("www.error")));
+            Environment.SetEnvironmentVariable("http_proxy", server.Url);
+            send.Post();
+            WaitFor(() => RequestsTo("user/upload") == 4);
+            Assert.Equal(new Dictionary<string, int> { { "1003", 6 } }, LastUpload().data);
             NoExceptions();
         }
 

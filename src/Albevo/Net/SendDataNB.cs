@@ -146,6 +146,15 @@ namespace Albevo.Net
             form.AddField("data", encodeResult);
             return form;
         }
+        /// <summary>
+        /// Only the server's reply marks the data as sent; the cached one is for the rank screens.
+        /// </summary>
+        protected override void FeedbackFunc(WWW www)
+        {
+            if (GetDataFromWWW(www) != null)
+                base.FeedbackFunc(www);
+        }
+
         protected override void OnFeedback(object dataObj)
         {
             dataHasSend.CombineWith(dataNeedSend);
