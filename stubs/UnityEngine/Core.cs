@@ -73,7 +73,11 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate = -1;
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        /// <summary>UNITY_PLATFORM names it (e.g. Android); LinuxPlayer when unset.</summary>
+        public static RuntimePlatform platform
+        {
+            get { return Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer; }
+        }
         public static void Quit() { Engine.QuitRequested = true; }
 
         public static string persistentDataPath

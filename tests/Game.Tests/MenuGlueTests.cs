@@ -205,6 +205,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BackKeyTwiceWithinASecondQuitsOnAndroid()
+        {
+            System.Environment.SetEnvironmentVariable("UNITY_PLATFORM", "Android");
+            try
+            {
+                var exit = PlayScene.Make<ExitInAndroid>("Exit", root);
+                root.SetActive(true);
+                Assert.True(exit.enabled);
+                Engine.PressKey(KeyCode.Escape);
+                Engine.Frames(61);
+                Engine.PressKey(KeyCode.Escape);
+                Engine.Frame();
+                Assert.False(Engine.QuitRequested);
+                Engine.Frames(30);
+                Engine.PressKey(KeyCode.Escape);
+                Engine.Frame();
+                Assert.True(Engine.QuitRequested);
+            }
+            finally { System.Environment.SetEnvironmentVariable("UNITY_PLATFORM", null); }
+        }
+
+        [Fact]
         public void MenuLoadsASceneOnceAndMessagesShowItsProgress()
         {
             var prefab = Engine.Prefab("MessageManager");
@@ -240,12 +262,14 @@ namespace Game.Tests
             Assert.Equal(1, Engine.LoadedScene);
             Assert.True(menu == null);
 
-            MessageManager.ShowMessage("Loading", 10f);
             var load = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(3);
             MessageManager.ShowProgress(load);
-            Engine.Frames(3);
+            Assert.True(MessageManager.Instance.gameObject.activeSelf);
+            Engine.Frame();
             Assert.True(load.isDone);
             Assert.Equal(3, Engine.LoadedScene);
+            Assert.True(MessageManager.Instance.gameObject.activeSelf);
+            Engine.Frame();
             Assert.False(MessageManager.Instance.gameObject.activeSelf);
             Assert.Contains(Engine.Log, l => l.Value == "0.9");
             NoExceptions();

@@ -12,6 +12,7 @@ namespace Dalrero.RollingPharaoh
         #endregion
         #region Fields
         float maxDestroyTime;
+        AsyncOperation progressOperation;
         #endregion
 
         #region MonoEvent
@@ -24,7 +25,7 @@ namespace Dalrero.RollingPharaoh
 
         void Update()
         {
-            if (maxDestroyTime <= Time.realtimeSinceStartup)
+            if (maxDestroyTime <= Time.realtimeSinceStartup && (progressOperation == null || progressOperation.isDone))
             {
                 gameObject.SetActive(false);
             }
@@ -59,6 +60,8 @@ namespace Dalrero.RollingPharaoh
 
         public static void ShowProgress(AsyncOperation asyncOperation)
         {
+            Instance.progressOperation = asyncOperation;
+            Instance.gameObject.SetActive(true);
             Instance.StartCoroutine(ShowProgressCoroutine(asyncOperation));
         }
 
