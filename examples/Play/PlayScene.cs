@@ -23,7 +23,8 @@ namespace Play
         public CheckFinshed Check;
         public Sixangles Cur, Target;
         public Image Star;
-        public Text Steps, Cards;
+        public Text Steps, Cards, Rank, BestStep;
+        public SceneRankNB SceneRank;
         public TipsCardController TipsCards;
         public AchievementModItem Achievements;
         public readonly List<string> Levels = new List<string>();
@@ -197,11 +198,13 @@ namespace Play
             Engine.Set(finish, "curLayout", s.Cur);
             Engine.Set(finish, "starLevel", s.Star);
             Engine.Set(finish, "sendDataNB", Make<SendDataNB>("SendData", finishScreen));
-            var rank = Make<SceneRankNB>("SceneRank", finishScreen);
-            Engine.Set(rank, "rankText", Make<Text>("Rank", finishScreen));
-            Engine.Set(rank, "stepText", Make<Text>("BestStep", finishScreen));
+            var rank = s.SceneRank = Make<SceneRankNB>("SceneRank", finishScreen);
+            Engine.Set(rank, "PostOnEnable", false);
+            Engine.Set(rank, "rankText", s.Rank = Make<Text>("Rank", finishScreen));
+            Engine.Set(rank, "stepText", s.BestStep = Make<Text>("BestStep", finishScreen));
             Engine.Set(finish, "sceneRankNB", rank);
             MakeButton("Next", finishScreen, s.Check.NextLevel);
+            MakeButton("Back", finishScreen, s.Menu.HideFinishScene, s.Menu.ShowGameScene_FinishScene);
             var rewards = Make<DoSthOnEnable>("Rewards", finishScreen);
             Engine.Get<UnityEvent>(rewards, "onEnable").AddListener(cards.AchievementToTipsCard);
             Engine.Get<UnityEvent>(rewards, "onEnable").AddListener(ach.FillSprite);
@@ -229,13 +232,13 @@ namespace Play
                 Make<Text>("Label", flower.gameObject);
                 return flower;
             }).ToArray();
-            var start = MakeButton("Start", select, s.Menu.newGameScene, () => select.SetActive(false));
+            var start = MakeButton("Start", select, s.Menu.newGameScene, () => select.SetActive(!game.activeSelf));
             start.gameObject.SetActive(false);
             Engine.Set(chooser, "sceneFlowers", flowers);
             Engine.Set(chooser, "startButtonObj", start.gameObject);
             Engine.Set(chooser, "startButtonImage", start.GetComponent<Image>());
             MakeButton("Levels", game, () => game.SetActive(false), () => s.Menu.ShowSecondSelectScene(0));
-            MakeButton("Levels", allFinish, () => allFinish.SetActive(false), () => game.SetActive(false), () => s.Menu.ShowSecondSelectScene(0));
+            MakeButton("Levels", allFinish, () => allFinish.SetActive(false), () => game.SetActive(false), () => start.gameObject.SetActive(false), () => s.Menu.ShowSecondSelectScene(0));
 
             Engine.Set(s.Menu, "GameSceneObj", game);
             Engine.Set(s.Menu, "FinishSceneObj", finishScreen);
@@ -261,6 +264,22 @@ namespace Play
                 bool busy = Engine.PointerEventsPending || EventSystem.current == null || Moving(Cur) || Moving(Target);
                 still = busy ? 0 : still + 1;
             }
+            // The finish screen asks for its rank a second after the upload starts: wait for both
+            // replies, a few seconds at most, running frames at the engine's pace while one is out.
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (bool waiting; clock.ElapsedMilliseconds < 5000 && FinishScreen.activeInHierarchy
+                && ((waiting = FinishScreen.GetComponentsInChildren<WWWBehaviour>().Length > 0) || SceneRank.IsInvoking("Post"));)
+            {
+                Engine.Frame();
+                if (waiting) System.Threading.Thread.Sleep((int)(Engine.FrameTime * 1000));
+            }
+        }
+
+        /// <summary>Whether it takes clicks: the card offer, else the finish or all-finished screen, lies over the others.</summary>
+        bool Reachable(Component c)
+        {
+            var cover = new[] { DoubleCards, FinishScreen, AllFinishScreen }.FirstOrDefault(screen => screen.activeInHierarchy);
+            return cover == null || c.transform.IsChildOf(cover.transform);
         }
 
         static bool Moving(Sixangles board) { return board.gameObject.activeInHierarchy && !board.IsFinishRotate; }
@@ -269,7 +288,7 @@ namespace Play
         public bool Tap(int r, int c)
         {
             var rows = Cur.sixangleArray;
-            if (r < 0 || r >= rows.Length || c < 0 || c >= rows[r].oneRow.Length || Cur[r][c].obj == null) return false;
+            if (!Reachable(Cur) || r < 0 || r >= rows.Length || c < 0 || c >= rows[r].oneRow.Length || Cur[r][c].obj == null) return false;
             Engine.Click(Cur[r][c].obj);
             Settle();
             return true;
@@ -278,7 +297,7 @@ namespace Play
         /// <summary>Clicks the shown button of that name.</summary>
         public bool Click(string name)
         {
-            var button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => string.Equals(b.name, name, System.StringComparison.OrdinalIgnoreCase));
+            var button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => Reachable(b) && string.Equals(b.name, name, System.StringComparison.OrdinalIgnoreCase));
             if (button == null) return false;
             Engine.Click(button.gameObject);
             Settle();
@@ -309,16 +328,17 @@ namespace Play
                 var target = Rows(Target).Split('\n');
                 sb.AppendLine("Board            Target");
                 for (int i = 0; i < Cur.rowLen; i++) sb.AppendLine(board[i].PadRight(17) + target[i]);
-                sb.AppendLine("Buttons: " + string.Join(" ", Object.FindObjectsOfType<ButtonImage>().Select(b => b.name + (b.enabled ? "" : "(off)"))));
+                sb.AppendLine("Buttons: " + string.Join(" ", Object.FindObjectsOfType<ButtonImage>().Where(Reachable).Select(b => b.name + (b.enabled ? "" : "(off)"))));
             }
             if (SelectScreen.activeInHierarchy)
                 sb.AppendLine("Levels: " + string.Join(" ", Levels.Zip(LevelIndices, (l, i) => GameProgress.CheckCanPlay(i) ? l : l + "(locked)")));
             var screens = new List<string>();
             foreach (var pair in new[] { ("select", SelectScreen), ("play", GameScreen), ("finish", FinishScreen), ("unlock", UnlockScreen), ("all finished", AllFinishScreen),
                 ("AI introduction", AiIntro), ("use a tip card", CardMenu), ("second card for an ad", DoubleCards) })
-                if (pair.Item2.activeInHierarchy) screens.Add(pair.Item1 == "finish" ? "finish (star: " + (Star.sprite == null ? "none" : Star.sprite.name) + ")" : pair.Item1);
+                if (pair.Item2.activeInHierarchy) screens.Add(pair.Item1 != "finish" ? pair.Item1 : string.Format("finish (star: {0}, rank: {1}, best step: {2})",
+                        Star.sprite == null ? "none" : Star.sprite.name, Rank.text == "" ? "none" : Rank.text, BestStep.text == "" ? "none" : BestStep.text));
             sb.Append("Screens: " + string.Join(", ", screens) + "   Tip cards: " + Cards.text);
-            var buttons = Object.FindObjectsOfType<Button>().Where(b => b.interactable && b.gameObject != Menu.gameObject && b.GetComponentInParent<Sixangles>() == null && b.GetComponent<ButtonImage>() == null).Select(b => b.name).Distinct();
+            var buttons = Object.FindObjectsOfType<Button>().Where(b => Reachable(b) && b.interactable && b.gameObject != Menu.gameObject && b.GetComponentInParent<Sixangles>() == null && b.GetComponent<ButtonImage>() == null).Select(b => b.name).Distinct();
             sb.Append("\nClick: " + string.Join(" ", buttons));
             return sb.ToString();
         }

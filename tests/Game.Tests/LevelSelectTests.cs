@@ -21,6 +21,12 @@ namespace Game.Tests
             scene.Click("1-1");
             Assert.True(Engine.Get<GameObject>(start, "startButtonObj").activeSelf);
             Assert.Equal("1-1", Engine.Get<Image>(start, "startButtonImage").sprite.name);
+            // A locked level chosen after it leaves Start shown; Start then keeps the select screen.
+            scene.Click("1-3");
+            scene.Click("Close");
+            Assert.True(scene.Click("Start"));
+            Assert.True(scene.SelectScreen.activeSelf);
+            Assert.False(scene.GameScreen.activeSelf);
             NoExceptions();
         }
 

@@ -115,6 +115,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FinishScreenRanksThePlayerAfterTheUpload()
+        {
+            foreach (var (id, steps) in new[] { ("1111111111111111-one-step", 1), ("2222222222222222-two-steps", 2) })
+            {
+                Restart();
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", System.IO.Path.Combine(DataPath, id));
+                Environment.SetEnvironmentVariable("UNITY_DEVICE_ID", id);
+                var scene = StartLevel("1-1");
+                if (steps == 2) scene.Tap(1, 1);
+                scene.Tap(2, 2);
+                Assert.Contains(string.Format("rank: {0}, best step: {0}", steps), scene.Describe());
+            }
+            Assert.Equal(2, RequestsTo("checkpoint/rank"));
+            NoExceptions();
+        }
+
+        [Fact]
         public void SentDataMergesKeepingTheBest()
         {
             var sent = Player("a", 1002, ("1001", 5), ("1002", 7));

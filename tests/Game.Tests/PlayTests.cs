@@ -89,6 +89,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FinishScreenTakesTheClicksUntilBack()
+        {
+            var scene = StartLevel("1-1");
+            scene.Click("Right");
+            scene.Tap(2, 2);
+            scene.Click("Left");
+            scene.Tap(2, 2);
+            scene.Tap(2, 2);
+            Assert.True(scene.FinishScreen.activeSelf);
+            Assert.False(scene.Click("Restart"));
+            Assert.False(scene.Click("Left"));
+            Assert.False(scene.Tap(2, 2));
+            Assert.EndsWith("Click: Next Back", scene.Describe());
+
+            Assert.True(scene.Click("Back"));
+            Assert.False(scene.FinishScreen.activeSelf);
+            Assert.True(scene.GameScreen.activeSelf);
+            Assert.True(scene.Click("Restart"));
+            Assert.Equal(0, scene.Cur.StepsNum);
+            Solve(scene);
+            Assert.True(scene.FinishScreen.activeSelf);
+            Assert.Equal(1, GameDataManager.Data.GetLevelStep(1001));
+            // The card offer lies over the finish screen.
+            Assert.True(scene.DoubleCards.activeSelf);
+            Assert.False(scene.Click("Next"));
+            Assert.True(scene.Click("NoThanks"));
+            Assert.True(scene.Click("Next"));
+            NoExceptions();
+        }
+
+        [Fact]
         public void NextLevelRunsThroughBothChaptersToTheEnd()
         {
             var scene = StartLevel("1-1");
@@ -97,11 +128,17 @@ namespace Game.Tests
                 Assert.Equal(level, ScenesData.curBigIndex + "-" + ScenesData.curSmallIndex);
                 Solve(scene);
                 Assert.True(scene.FinishScreen.activeSelf);
+                if (scene.DoubleCards.activeSelf) scene.Click("NoThanks");
                 Assert.True(scene.Click("Next"));
                 Assert.False(scene.FinishScreen.activeSelf);
             }
             Assert.True(scene.AllFinishScreen.activeSelf);
             Assert.Equal(2002, GameProgress.SceneIndex);
+            Assert.True(scene.Click("Levels"));
+            Assert.False(scene.Click("Start"));
+            scene.Click("2-1");
+            Assert.True(scene.Click("Start"));
+            Assert.Equal("2-1", ScenesData.curBigIndex + "-" + ScenesData.curSmallIndex);
             NoExceptions();
         }
 
@@ -115,7 +152,7 @@ namespace Game.Tests
             Assert.Equal("3,3", Specials(scene.Cur));
             Assert.Equal(0, scene.Cur.StepsNum);
 
-            scene.Tap(2, 2);
+            scene.Tap(3, 2);
             Assert.True(scene.Click("Levels"));
             scene.Click("1-1");
             scene.Click("Start");
