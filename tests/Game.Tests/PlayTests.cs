@@ -92,12 +92,11 @@ namespace Game.Tests
         public void FinishScreenTakesTheClicksUntilBack()
         {
             var scene = StartLevel("1-1");
-            scene.Click("Right");
-            scene.Tap(2, 2);
-            scene.Click("Left");
-            scene.Tap(2, 2);
-            scene.Tap(2, 2);
-            Assert.True(scene.FinishScreen.activeSelf);
+            Solve(scene);
+            // The card offer lies over the finish screen, which lies over the play screen.
+            Assert.True(scene.DoubleCards.activeSelf);
+            Assert.False(scene.Click("Next"));
+            Assert.True(scene.Click("NoThanks"));
             Assert.False(scene.Click("Restart"));
             Assert.False(scene.Click("Left"));
             Assert.False(scene.Tap(2, 2));
@@ -108,14 +107,11 @@ namespace Game.Tests
             Assert.True(scene.GameScreen.activeSelf);
             Assert.True(scene.Click("Restart"));
             Assert.Equal(0, scene.Cur.StepsNum);
-            Solve(scene);
+            scene.Tap(1, 1);
+            scene.Tap(2, 2);
             Assert.True(scene.FinishScreen.activeSelf);
-            Assert.Equal(1, GameDataManager.Data.GetLevelStep(1001));
-            // The card offer lies over the finish screen.
-            Assert.True(scene.DoubleCards.activeSelf);
-            Assert.False(scene.Click("Next"));
-            Assert.True(scene.Click("NoThanks"));
-            Assert.True(scene.Click("Next"));
+            // Two steps are one star, drawn by the Level3 image: the second finish is recorded.
+            Assert.Equal("Level3", scene.Star.sprite.name);
             NoExceptions();
         }
 
