@@ -109,13 +109,13 @@ public class GameData
 	public void SetLevelStep(int sceneIndex, int levelStep)
 	{
 		this.everyLevelStep[GameData.SceneIndexToArrayIndex(sceneIndex)] = levelStep;
-		this.maxLevel = sceneIndex;
+		this.maxLevel = Math.Max(this.maxLevel, sceneIndex);
 	}
 
 	public void SetLevelStep(int big, int small, int levelStep)
 	{
 		this.everyLevelStep[GameData.SceneIndexToArrayIndex(big, small)] = levelStep;
-		this.maxLevel = GameData.SceneIndexToArrayIndex(big, small);
+		this.maxLevel = Math.Max(this.maxLevel, big * 0x3e8 + small);
 	}
 
 	public static int SceneIndexToArrayIndex(int big, int small)

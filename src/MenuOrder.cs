@@ -11,7 +11,7 @@ public class MenuOrder : MonoBehaviour
     {
         get
         {
-            return instance ?? (instance = FindObjectOfType<MenuOrder>());
+            return instance != null ? instance : (instance = FindObjectOfType<MenuOrder>());
         }
     }
     [SerializeField]

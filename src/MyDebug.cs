@@ -8,7 +8,7 @@ public class MyDebug : MonoBehaviour
 	static MyDebug instance;
 	public static MyDebug Instance{
 		// Same lazy lookup pattern as the other singletons here.
-		get { return instance ?? (instance = FindObjectOfType<MyDebug> ()); }
+		get { return instance != null ? instance : (instance = FindObjectOfType<MyDebug> ()); }
 	}
 
 	void Awake(){

@@ -19,7 +19,7 @@ public class SaveLayout : MonoBehaviour {
         }
         else
         {
-            sw = t.AppendText();
+            sw = t.CreateText();
         }
 
         sw.WriteLine(sixangle_2_string(sa));
@@ -49,7 +49,7 @@ public class SaveLayout : MonoBehaviour {
     public void loadToSixangles()
     {
         print(txtName.text);
-        TextAsset ta = Resources.Load(txtName.text) as TextAsset;
+        TextAsset ta = Resources.Load("TestScenes/" + txtName.text) as TextAsset;
         if (ta == null)
         {
             Debug.LogError(txtName.text);

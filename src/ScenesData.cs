@@ -404,9 +404,11 @@ public class ScenesData : MonoBehaviour
             }
             foreach (var item in bigScene.OneBigScene)
             {
-                // Inner arrays can contain null entries where small indices are missing, and the
-                // action receives them as they are.
-                action.Invoke(item);
+                // Inner arrays hold null entries where small indices are missing; those are skipped.
+                if (item != null)
+                {
+                    action.Invoke(item);
+                }
             }
         }
     }

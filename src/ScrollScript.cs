@@ -92,6 +92,7 @@ public class ScrollScript : MonoBehaviour
 	public void LerpTo (int divIndex)
 	{
 		if (divIndex >= 0 && divIndex < divValues.Length) {
+			index = divIndex;
 			lerpToValue (divValues [divIndex]);
 		}
 	}
@@ -223,8 +224,8 @@ public class ScrollScript : MonoBehaviour
 		float[] divValues = new float[dNum];
 		for (int i = 0; i < dNum; i++) {
 			// Spreads dNum values evenly from headD to 1 - endD. For example, head 0.1, end 0.1
-			// and 5 stages give 0.1, 0.3, 0.5, 0.7, 0.9. A single stage gets 0 / 0, which is NaN.
-			divValues [i] = (float)i * (1 - endD - headD) / (dNum - 1) + headD;
+			// and 5 stages give 0.1, 0.3, 0.5, 0.7, 0.9. A single stage gets headD.
+			divValues [i] = (float)i * (1 - endD - headD) / Mathf.Max (dNum - 1, 1) + headD;
 		}
 		return divValues;
 	}

@@ -40,6 +40,8 @@ public class SelectScene : MonoBehaviour
     }
     IEnumerator LerpToCurProgress(int b, int s)
     {
+        // Waits a frame, so Start has built the divisions before the first enable lerps to them.
+        yield return null;
         // LerpTo is zero-based while CurIndex is one-based, hence b - 1 here and comparing against
         // b below.
         bigScroll.LerpTo(b - 1); 

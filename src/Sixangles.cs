@@ -100,8 +100,13 @@ public class Sixangles : MonoBehaviour
             transform.localScale = new Vector3(7.0f / rowLen, 7.0f / rowLen, 1);
 
         }
-        // A freshly loaded board has no history to undo.
+        // A freshly loaded board has no history to undo, and no turn of the old tiles goes on.
         steps.Clear();
+        if (curIE != null)
+        {
+            StopCoroutine(curIE);
+            curIE = null;
+        }
     }
 
     /// <summary>
@@ -144,6 +149,12 @@ public class Sixangles : MonoBehaviour
         TextAsset ta = Resources.Load(SaveLayout.directory + txtName) as TextAsset;
         if (ta == null)
         {
+            return;
+        }
+        // While a turn or bounce is moving, the tiles are rebuilt in their places instead.
+        if (!IsFinishRotate)
+        {
+            restart(txtName);
             return;
         }
         SaveLayout.changeSixanglesByS(this, ta);

@@ -54,14 +54,14 @@ public class SoundControl : MonoBehaviour
             GameDataManager.date.audioOpen = true;
             gameDataManager.Save();
             img.sprite = normalSprite;
+            // The click sound is played only when sound has just been turned on, so it is heard.
+            AudioData.playAudio("Menu_SoundOpen");
         }
         else
         {
             GameDataManager.date.audioOpen = false;
             gameDataManager.Save();
             img.sprite = disabledSprite;
-            // The click sound is played only in the branch that saves audioOpen as false.
-            AudioData.playAudio("Menu_SoundOpen");
         }
     }
 

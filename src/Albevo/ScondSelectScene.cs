@@ -12,7 +12,7 @@ namespace Albevo
         public static ScondSelectScene Instance
         {
             // Falls back to a scene search if used before Awake has run.
-            get { return instance ?? (instance = FindObjectOfType<ScondSelectScene>()); }
+            get { return instance != null ? instance : (instance = FindObjectOfType<ScondSelectScene>()); }
         }
 
         [SerializeField]

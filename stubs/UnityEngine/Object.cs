@@ -83,7 +83,8 @@ namespace UnityEngine
             Engine.Register(this);
         }
 
-        public Transform transform { get { return tr; } }
+        // As in the engine, a destroyed object's transform can no longer be reached.
+        public Transform transform { get { if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it."); return tr; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeFlag; } }
         public bool activeInHierarchy { get { return activeFlag && !destroyed && (tr.parentT == null || tr.parentT.go.activeInHierarchy); } }
@@ -139,6 +140,11 @@ namespace UnityEngine
             Engine.SendMessage(this, methodName, value, options);
         }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
     }
 
     public class Component : Object

@@ -29,14 +29,15 @@ namespace Game.Tests
         {
             string dir = Path.Combine(DataPath, "Resources");
             Directory.CreateDirectory(Path.Combine(dir, "Scenes"));
-            foreach (var name in new[] { "1-0", "1-1", "3-0", "3-1", "readme", "x-1", "4" })
+            foreach (var name in new[] { "1-0", "1-1", "3-0", "3-1", "3-3", "readme", "x-1", "4" })
                 File.WriteAllText(Path.Combine(dir, "Scenes", name + ".txt"), "7-4-");
             Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", dir);
             try
             {
                 Levels();
-                Assert.Equal(new[] { 1001, 3001 }, ScenesData.GetAllSceneIndex());
-                Assert.Equal(new[] { "I-1", "III-1" }, ScenesData.GetAllSceneGreekName());
+                // 3-2 is missing: its slot is passed over.
+                Assert.Equal(new[] { 1001, 3001, 3003 }, ScenesData.GetAllSceneIndex());
+                Assert.Equal(new[] { "I-1", "III-1", "III-3" }, ScenesData.GetAllSceneGreekName());
             }
             finally { Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", null); }
         }

@@ -255,12 +255,18 @@ namespace Game.Tests
             Assert.True(shown == null);
             Assert.False(MessageManager.Instance.gameObject.activeSelf);
 
+            Assert.Same(order, MenuOrder.Instance);
+            MenuOrder loaded = null;
+            Engine.SceneLoader = index => loaded = new GameObject("Scene " + index).AddComponent<MenuOrder>();
             order.LoadScene(1);
             Assert.False(menu.GetComponent<Button>().interactable);
             Assert.True(Engine.Get<GameObject>(order, "effectObj").activeSelf);
             Engine.Frame();
             Assert.Equal(1, Engine.LoadedScene);
             Assert.True(menu == null);
+            // The loaded scene's menu takes the place of the destroyed one.
+            Assert.Same(loaded, MenuOrder.Instance);
+            Engine.SceneLoader = null;
 
             var load = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(3);
             MessageManager.ShowProgress(load);

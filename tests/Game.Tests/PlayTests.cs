@@ -147,6 +147,14 @@ namespace Game.Tests
             scene.Click("Restart");
             Assert.Equal("3,3", Specials(scene.Cur));
             Assert.Equal(0, scene.Cur.StepsNum);
+            // A restart while a turn is still moving leaves the board taking taps.
+            scene.Click("Right");
+            Engine.Click(scene.Cur[2][2].obj);
+            Engine.Frame();
+            Assert.False(scene.Cur.IsFinishRotate);
+            scene.Click("Restart");
+            Assert.True(scene.Cur.IsFinishRotate);
+            Assert.Equal("3,3", Specials(scene.Cur));
 
             scene.Tap(3, 2);
             Assert.True(scene.Click("Levels"));

@@ -25,6 +25,9 @@ namespace Game.Tests
             Start();
             Assert.Equal(5, GameDataManager.Data.GetLevelStep(1002));
             Assert.Equal(3, GameDataManager.Data.GetLevelStar(1002));
+            // Replaying an earlier level keeps the furthest level reached.
+            GameDataManager.SetSceneStep(1001, 4, 1);
+            Assert.Equal(1002, GameDataManager.Data.maxLevel);
         }
 
         [Fact]

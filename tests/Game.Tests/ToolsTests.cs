@@ -90,7 +90,7 @@ namespace Game.Tests
             Engine.Frame();
             Assert.Equal(Resources.Load<TextAsset>("Scenes/1-2").text, board.ToString());
             Assert.Equal("SPECIAL(Clone)", board[4][1].obj.name);
-            save.txtName.text = "TestScenes/mine";
+            save.txtName.text = "mine";
             save.loadToSixangles();
             Assert.Equal(Resources.Load<TextAsset>("Scenes/1-1").text, board.ToString());
 

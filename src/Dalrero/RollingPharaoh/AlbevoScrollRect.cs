@@ -76,11 +76,10 @@ namespace Dalrero.RollingPharaoh
             get { return onValueChanged ?? (onValueChanged = new Scrollbar.ScrollEvent()); }
         }
         /// <summary>
-        /// Distance between neighbouring stops. With divNum of 1 or less it returns minValue, so
-        /// GetDivideTarget divides by minValue then, and that is a division by zero when minValue
-        /// is 0.
+        /// Distance between neighbouring stops. With divNum of 1 or less it is the whole range, and
+        /// the one stop is minValue.
         /// </summary>
-        private float OneDivValue { get { return divNum <= 1 ? minValue : (maxValue - minValue) / (divNum - 1); } }
+        private float OneDivValue { get { return divNum <= 1 ? maxValue - minValue : (maxValue - minValue) / (divNum - 1); } }
 
         #region MonoBehaviour Function
 
