@@ -42,6 +42,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HintPressedWhileTheBoardTurnsIsNoHint()
+        {
+            var scene = StartLevel("1-1");
+            GameDataManager.date.firstUseAi = true;
+            scene.Click("Right");
+            Engine.Click(scene.Cur[2][2].obj);
+            Engine.Frame();
+            Engine.Click(Object.FindObjectsOfType<Button>().Single(b => b.name == "AI").gameObject);
+            Engine.Frame();
+            Assert.False(scene.Cur.IsFinishRotate);
+            scene.Settle();
+            scene.Click("Left");
+            scene.Tap(2, 2);
+            scene.Tap(2, 2);
+            Assert.Equal("Level3", scene.Star.sprite.name);
+            Assert.Equal(3, GameDataManager.Data.GetLevelStep(1001));
+        }
+
+        [Fact]
         public void AfterOwnMovesTheHintIsComputed()
         {
             var scene = StartLevel("1-2", 1001);

@@ -534,7 +534,7 @@ namespace Albevo.AI
         {
             get
             {
-                return instance ?? (instance = FindObjectOfType<TipsCardController>());
+                return instance != null ? instance : (instance = FindObjectOfType<TipsCardController>());
             }
         }
         public int AchievementModNum
@@ -623,9 +623,8 @@ namespace Albevo.AI
             if (addNum > 0)
             {
                 data.achievementUsed += addNum * achievementRewardRate;
-                // This adds cards directly and skips the maxTipsCardNum clamp that the TipsCardNum
-                // setter applies.
-                data.tipsCardNum += addNum;
+                // The TipsCardNum setter clamps the count to maxTipsCardNum.
+                TipsCardNum += addNum;
                 Save();
             }
             ShowTipsCardNumber();

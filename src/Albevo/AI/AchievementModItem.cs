@@ -111,6 +111,12 @@ namespace Albevo.AI
         {
             for (int i = 0; i < maxNum; i++)
             {
+                // Icons that have flown to the target and been destroyed are rebuilt after the
+                // flight.
+                if (achImages[i] == null)
+                {
+                    continue;
+                }
                 if (i < modNum)
                 {
                     achImages[i].sprite = trueSprite;

@@ -21,7 +21,7 @@ namespace Albevo.AI
         {
             get
             {
-                return instance ?? (instance = FindObjectOfType<MinStepTeacher>());
+                return instance != null ? instance : (instance = FindObjectOfType<MinStepTeacher>());
             }
         }
         public void OnButtonClick()
@@ -51,9 +51,8 @@ namespace Albevo.AI
                     return;
                 }
                 minStepShower.RunOneStep();
+                UseAi = true;
             }
-            // This is set even when the board is mid-rotation and no hint move was played.
-            UseAi = true;
 
         }
 

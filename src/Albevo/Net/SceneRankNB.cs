@@ -38,6 +38,7 @@ namespace Albevo.Net
         [SerializeField] Text rankPercentText;
         [SerializeField] Text stepText;
         [SerializeField] Text sceneText;
+        WWW lastWWW;
         public override Type DataType
         {
             get
@@ -76,6 +77,21 @@ namespace Albevo.Net
             checkpoint = ScenesData.GetSceneIndex();
             base.OnEnable();
         }
+        /// <summary>
+        /// Only the reply to the latest request is taken, so a reply for a level left behind is
+        /// neither shown nor cached under the level chosen since.
+        /// </summary>
+        protected override WWW GetWWW()
+        {
+            return lastWWW = base.GetWWW();
+        }
+
+        protected override void FeedbackFunc(WWW www)
+        {
+            if (www == lastWWW)
+                base.FeedbackFunc(www);
+        }
+
         protected override WWWForm GetWWWForm()
         {
 

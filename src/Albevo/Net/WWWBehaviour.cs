@@ -59,6 +59,11 @@ namespace Albevo.Net
             {
                 StartCoroutine(TryWWW(www, feedbackAction));
             }
+            else
+            {
+                // An inactive object runs no coroutine, so nothing would ever remove this one.
+                Destroy(this);
+            }
         }
         public IEnumerator TryWWW(WWW www, Action<WWW> feedbackAction)
         {
