@@ -18,13 +18,13 @@ namespace Albevo
             byte[] ivArray = Encoding.UTF8.GetBytes(iv);
             byte[] toEncryptArray = Encoding.UTF8.GetBytes(toEncrypt);
 
-            RijndaelManaged rDel = new RijndaelManaged();
+            using RijndaelManaged rDel = new RijndaelManaged();
             rDel.Key = keyArray;
             rDel.IV = ivArray;
             rDel.Mode = CipherMode.CBC;
             rDel.Padding = PaddingMode.Zeros;
 
-            ICryptoTransform cTransform = rDel.CreateEncryptor();
+            using ICryptoTransform cTransform = rDel.CreateEncryptor();
             byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
 
             return System.Convert.ToBase64String(resultArray, 0, resultArray.Length);
@@ -36,13 +36,13 @@ namespace Albevo
             byte[] ivArray = Encoding.UTF8.GetBytes(iv);
             byte[] toEncryptArray = System.Convert.FromBase64String(toDecrypt);
 
-            RijndaelManaged rDel = new RijndaelManaged();
+            using RijndaelManaged rDel = new RijndaelManaged();
             rDel.Key = keyArray;
             rDel.IV = ivArray;
             rDel.Mode = CipherMode.CBC;
             rDel.Padding = PaddingMode.Zeros;
 
-            ICryptoTransform cTransform = rDel.CreateDecryptor();
+            using ICryptoTransform cTransform = rDel.CreateDecryptor();
             byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
 
             return Encoding.UTF8.GetString(resultArray);

@@ -121,7 +121,7 @@ namespace Albevo
             if (!packerBeh.IsFinish)
             {
                 IDebug.Log("Register failed");
-                StopAllCoroutines();
+                Destroy(packerBeh);
             }
             else
             {
@@ -184,7 +184,7 @@ namespace Albevo
         public IEnumerator TryLoginLocal()
         {
             string userInfo = DataSaver.ReadFile(UserInfoFile);
-            if (userInfo.Length > 1)
+            if (userInfo != null && userInfo.Length > 1)
             {
                 IDebug.Log("\"" + userInfo + "\"");
                 string d = Decrypt(userInfo);

@@ -150,7 +150,7 @@ namespace Albevo
         public static bool CheckAndCreateDirectory(string filePath)
         {
             string dirPath = GetDirectoryPath(filePath);
-            if (ExistsDirectory(filePath))
+            if (ExistsDirectory(dirPath))
             {
                 return true;
             }
@@ -182,7 +182,7 @@ namespace Albevo
                 string[] dirFileNames = GetFileNamesInDirectory(originalP);//获得文件夹下的所有文件的文件名
                 foreach (string file in dirFileNames)
                 {
-                    DeleteFile(originalP + file);
+                    DeleteFile(Path.Combine(originalP, file));
                 }
             }
         }
@@ -289,7 +289,7 @@ namespace Albevo
             MemoryStream ms = new MemoryStream();
             bf.Serialize(ms, data);
 
-            byte[] bytes = ms.GetBuffer();
+            byte[] bytes = ms.ToArray();
 
             ms.Close();
             return bytes;
@@ -311,7 +311,7 @@ namespace Albevo
             CheckAndCreateDirectory(filePath);
             filePath = GetCrossPlatformPath(filePath);
 
-            FileStream fs = new FileStream(filePath, FileMode.Create);
+            using FileStream fs = new FileStream(filePath, FileMode.Create);
             BinaryFormatter bf = new BinaryFormatter();
             bf.Serialize(fs, data);
             fs.Close();
@@ -326,7 +326,7 @@ namespace Albevo
         {
             filePath = GetCrossPlatformPath(filePath);
 
-            FileStream fs = new FileStream(filePath, FileMode.Open);
+            using FileStream fs = new FileStream(filePath, FileMode.Open);
             BinaryFormatter bf = new BinaryFormatter();
             object data = bf.Deserialize(fs);
 
@@ -376,6 +376,10 @@ namespace Albevo
         public static Texture2D LoadTexture2D(string path)
         {
             byte[] bytes = ReadBytes(path);
+            if (bytes == null)
+            {
+                return null;
+            }
             //创建一个新的  
             Texture2D targetT2D = new Texture2D(2, 2);
             targetT2D.LoadImage(bytes);
@@ -476,7 +480,7 @@ namespace Albevo
                 object value = dic[key];
                 if (value is IDictionary)
                 {
-                    sb.AppendFormat(pairFormat, key, GetDictionaryString(value as IDictionary)); ;
+                    sb.AppendFormat(pairFormat, key, GetDictionaryString(value as IDictionary, pairFormat)); ;
                 }
                 else
                 {

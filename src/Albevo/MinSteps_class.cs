@@ -33,6 +33,15 @@ namespace Albevo
         public void StartNewScene(string setNextSceneName, string setRegionTxt, string setTargetTxt, 
             int setNodesLen, int setMinValueNum, string setSavePath, int setMaxCount = 10000, int setMaxFrame = 1000)
         {
+            // An earlier search still running on this instance is aborted and waited for before
+            // being replaced, so it neither reads the fields set below nor sets isFinish after
+            // they are.
+            if (thread != null && (thread.ThreadState & ThreadState.Aborted) == 0)
+            {
+                thread.Abort();
+                thread.Join();
+            }
+
             nextSceneName = setNextSceneName;
             regionTxt = setRegionTxt;
             targetTxt = setTargetTxt;
@@ -45,13 +54,6 @@ namespace Albevo
             // Cleared before the thread starts, so an Update poll never sees a stale true while
             // this search is running.
             isFinish = false;
-
-            // An earlier search still running on this instance is aborted before being replaced,
-            // so two threads never share these fields.
-            if (thread != null && (thread.ThreadState & ThreadState.Aborted) == 0)
-            {
-                thread.Abort();
-            }
 
             thread = new Thread(new ThreadStart(Calculate));
             thread.Start();
@@ -500,6 +502,7 @@ namespace Albevo
 
             TotalFrame = 0;
             isFinish = false;
+            curDepth = 0;
         }
 
         void Update()

@@ -35,8 +35,11 @@ namespace Albevo
             WWWForm form = AlbevoPacker.GetWWWForm(json);
             yield return Post(url, form);
 
-            packerData = DataSaver.FromJson<PackerData>(wwwText);
-            isFinish = CheckFeedback(packerData);
+            if (wwwText != null)
+            {
+                packerData = DataSaver.FromJson<PackerData>(wwwText);
+                isFinish = CheckFeedback(packerData);
+            }
         }
 
         public IEnumerator TryWWW(Dictionary<string, object> data, string url)

@@ -172,7 +172,9 @@ namespace Albevo
             string filePath = SavePath + minValueNum + ".txt";
             DataSaver.String2Txt(content, filePath);
 
-            // Freeing the slot lets Update start a new coroutine in it.
+            // Freeing the slot lets Update start a new coroutine in it. It waits a frame first, so a
+            // search that ends before its first yield is not overwritten by StartCoroutine's handle.
+            yield return null;
             curCor[corIndex] = null;
         }
 
@@ -181,12 +183,12 @@ namespace Albevo
             curSmallScene++;
             TextAsset nextOne = Resources.Load<TextAsset>(DirPath + NextSceneName);
             // When there is no next level in this big scene, it moves to the next big scene; when
-            // that big scene has no level 0 either, every level is done.
+            // that big scene has no level 1 to search for either, every level is done.
             if (nextOne == null)
             {
                 curBigScene++;
                 curSmallScene = 0;
-                TextAsset curOne = Resources.Load<TextAsset>(DirPath + CurSceneName);
+                TextAsset curOne = Resources.Load<TextAsset>(DirPath + NextSceneName);
                 if (curOne == null)
                 {
                     isFinishAll = true;

@@ -178,7 +178,7 @@ namespace Albevo
             yield return Packer.GetSceneStepArround(big * 100 + small, step);
             rankData = Packer.sceneArroundUser.checkpoints;
             System.Array.Sort(rankData, new RankData().CompareStep);
-            SetItems(rankData, sceneRankItemPrefab);
+            SetItems(rankData, sceneRankItemPrefab, Packer.sceneArroundUser.rank - Packer.sceneArroundUser.index - 1);
         }
 
         void SetItems(RankData[] rds, GameObject itemPrefab, int rankOffset = 0)

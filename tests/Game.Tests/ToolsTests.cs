@@ -42,7 +42,7 @@ namespace Game.Tests
         static OneLayout Layout(string level) { return MinStepShower.ToOneLayout(Resources.Load<TextAsset>("Scenes/" + level).text.Split('-')[2]); }
 
         /// <summary>The solver batch, with its Start's override "big-small-min-max-count-frame-coroutines".</summary>
-        static RunMinStep Runner(string initText)
+        static RunMinStep Runner(string initText, int threads = 4)
         {
             var root = new GameObject("Root");
             root.SetActive(false);
@@ -51,6 +51,7 @@ namespace Game.Tests
             init.text = initText;
             Engine.Set(run, "InitText", init);
             Engine.Set(run, "OutputText", PlayScene.Make<Text>("Output", root));
+            Engine.Set(run, "ThreadNumber", threads);
             root.SetActive(true);
             return run;
         }
@@ -119,6 +120,18 @@ namespace Game.Tests
                 }
             }
             Assert.Equal("1-1-1-", lines("5.txt").Single(l => l.StartsWith("1-1-")).Substring(0, 6));
+            NoExceptions();
+        }
+
+        /// <summary>A coroutine's search that ends before its first yield frees its slot; a chapter with only level 0 ends the batch.</summary>
+        [Fact]
+        public void CoroutinesAloneSolveEveryLevel()
+        {
+            File.Copy(Res("Scenes/2-0.txt"), Res("Scenes/3-0.txt"));
+            Runner("1-0-5-5-10000-1000-1", 0);
+            Assert.True(Engine.FramesUntil(() => File.Exists(Res("Steps/5.txt")) && File.ReadAllText(Res("Steps/5.txt")).Split('\n').Length == 5, 200));
+            Engine.Frames(10);
+            Assert.Equal(new[] { "1-1", "1-2", "1-3", "2-1", "2-2" }, File.ReadAllText(Res("Steps/5.txt")).Split('\n').Select(l => l.Substring(0, 3)));
             NoExceptions();
         }
 
