@@ -13,14 +13,8 @@ public class SaveLayout : MonoBehaviour {
     {
         StreamWriter sw;
         FileInfo t = new FileInfo("Assets/Resources/TestScenes/" + txtName.text + ".txt");
-        if (!t.Exists)
-        {
-            sw = t.CreateText();
-        }
-        else
-        {
-            sw = t.CreateText();
-        }
+        // A layout saved again under the same name replaces the old one.
+        sw = t.CreateText();
 
         sw.WriteLine(sixangle_2_string(sa));
 

@@ -36,11 +36,8 @@ namespace Albevo
             // An earlier search still running on this instance is aborted and waited for before
             // being replaced, so it neither reads the fields set below nor sets isFinish after
             // they are.
-            if (thread != null && (thread.ThreadState & ThreadState.Aborted) == 0)
-            {
-                thread.Abort();
-                thread.Join();
-            }
+            StopThread();
+            thread?.Join();
 
             nextSceneName = setNextSceneName;
             regionTxt = setRegionTxt;

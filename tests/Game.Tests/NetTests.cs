@@ -227,6 +227,7 @@ namespace Game.Tests
             // Back to 1-1 and on to 1-2 before 1-1's rank comes; 1-2's request fails: 1-2 shows its
             // own last reply, not 1-1's.
             rank.PreCheckpoint();
+            // No frame runs while waiting, so 1-1's reply cannot be taken before the switch.
             var clock = Stopwatch.StartNew();
             while (RequestsTo("checkpoint/rank") < 3 && clock.ElapsedMilliseconds < 10000) System.Threading.Thread.Sleep(5);
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:1");
