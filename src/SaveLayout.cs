@@ -13,8 +13,15 @@ public class SaveLayout : MonoBehaviour {
     {
         StreamWriter sw;
         FileInfo t = new FileInfo("Assets/Resources/TestScenes/" + txtName.text + ".txt");
-        // A layout saved again under the same name replaces the old one.
-        sw = t.CreateText();
+        if (!t.Exists)
+        {
+            sw = t.CreateText();
+        }
+        else
+        {
+            // A layout saved again under the same name replaces the old one.
+            sw = t.CreateText();
+        }
 
         sw.WriteLine(sixangle_2_string(sa));
 

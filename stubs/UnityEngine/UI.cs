@@ -102,7 +102,8 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         [SerializeField] Sprite m_Sprite;
-        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+        // As in the engine, a new sprite marks the graphic for a rebuild, which a destroyed one refuses.
+        public Sprite sprite { get { return m_Sprite; } set { if (m_Sprite != value && destroyed) throw new MissingReferenceException("The object of type 'Image' has been destroyed but you are still trying to access it."); m_Sprite = value; } }
     }
 
     public class Text : Graphic

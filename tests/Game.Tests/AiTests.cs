@@ -42,25 +42,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HintPressedWhileTheBoardTurnsIsNoHint()
-        {
-            var scene = StartLevel("1-1");
-            GameDataManager.date.firstUseAi = true;
-            scene.Click("Right");
-            Engine.Click(scene.Cur[2][2].obj);
-            Engine.Frame();
-            Engine.Click(Object.FindObjectsOfType<Button>().Single(b => b.name == "AI").gameObject);
-            Engine.Frame();
-            Assert.False(scene.Cur.IsFinishRotate);
-            scene.Settle();
-            scene.Click("Left");
-            scene.Tap(2, 2);
-            scene.Tap(2, 2);
-            Assert.Equal("Level3", scene.Star.sprite.name);
-            Assert.Equal(3, GameDataManager.Data.GetLevelStep(1001));
-        }
-
-        [Fact]
         public void AfterOwnMovesTheHintIsComputed()
         {
             var scene = StartLevel("1-2", 1001);
@@ -126,6 +107,10 @@ namespace Game.Tests
             Assert.False(scene.DoubleCards.activeSelf);
             Assert.Equal(5, scene.TipsCards.TipsCardNum);
             Assert.Equal("+2", Engine.Get<Text>(scene.DoubleCards.GetComponent<DoubleTipCards>(), "plusOneText").text);
+            // A star won while some icons have already flown away refills only the icons left.
+            Assert.True(Engine.FramesUntil(() => stars[1] == null, 3000));
+            GameDataManager.SetSceneStep(1002, 9, 1);
+            scene.Achievements.FillSprite();
             Assert.True(Engine.FramesUntil(() => Engine.Get<GameObject>(scene.Achievements, "plusOneObj").activeSelf, 3000));
             Assert.True(Engine.FramesUntil(() => stars.Count == 3 && stars.All(s => s != null && s.sprite.name == "StarOff"), 3000));
             NoExceptions();

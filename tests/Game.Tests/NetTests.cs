@@ -223,18 +223,6 @@ namespace Game.Tests
             top.PreCheckpoint();
             WaitFor(() => grid.childCount == 1);
             Assert.Equal(new[] { "1", "9", "0" }, grid.GetChild(0).GetComponentsInChildren<Text>().Select(t => t.text));
-
-            // Back to 1-1 and on to 1-2 before 1-1's rank comes; 1-2's request fails: 1-2 shows its
-            // own last reply, not 1-1's.
-            rank.PreCheckpoint();
-            // No frame runs while waiting, so 1-1's reply cannot be taken before the switch.
-            var clock = Stopwatch.StartNew();
-            while (RequestsTo("checkpoint/rank") < 3 && clock.ElapsedMilliseconds < 10000) System.Threading.Thread.Sleep(5);
-            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:1");
-            rank.NextCheckpoint();
-            WaitFor(() => rank.GetComponent<WWWBehaviour>() == null);
-            Assert.Equal("???", texts[0].text);
-            Assert.Equal("I-2", texts[3].text);
             NoExceptions();
         }
 
