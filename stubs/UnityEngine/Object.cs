@@ -17,6 +17,12 @@ namespace UnityEngine
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
+        /// <summary>As in the engine, what reaches a destroyed object's native side throws.</summary>
+        internal void ThrowIfDestroyed()
+        {
+            if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+        }
+
         // A destroyed object compares equal to null, as in the engine.
         public static bool operator ==(Object a, Object b)
         {
@@ -84,7 +90,7 @@ namespace UnityEngine
         }
 
         // As in the engine, a destroyed object's transform can no longer be reached.
-        public Transform transform { get { if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it."); return tr; } }
+        public Transform transform { get { ThrowIfDestroyed(); return tr; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeFlag; } }
         public bool activeInHierarchy { get { return activeFlag && !destroyed && (tr.parentT == null || tr.parentT.go.activeInHierarchy); } }

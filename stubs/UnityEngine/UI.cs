@@ -103,7 +103,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] Sprite m_Sprite;
         // As in the engine, a new sprite marks the graphic for a rebuild, which a destroyed one refuses.
-        public Sprite sprite { get { return m_Sprite; } set { if (m_Sprite != value && destroyed) throw new MissingReferenceException("The object of type 'Image' has been destroyed but you are still trying to access it."); m_Sprite = value; } }
+        public Sprite sprite { get { return m_Sprite; } set { if (m_Sprite != value) ThrowIfDestroyed(); m_Sprite = value; } }
     }
 
     public class Text : Graphic
