@@ -364,14 +364,14 @@ public class ScenesData : MonoBehaviour
         return fileNames;
     }
 
-    public static List<string> GetAllSceneGreekName(string format = "{0}-{1}")
+    public static List<string> GetAllSceneRomanName(string format = "{0}-{1}")
     {
         List<string> fileNames = new List<string>();
         Instance.ForeachScene(item =>
         {
             if (item.s != 0)
             {
-                fileNames.Add(string.Format(format, MyMathf.ToGreekNumerals(item.b), item.s));
+                fileNames.Add(string.Format(format, MyMathf.ToRomanNumerals(item.b), item.s));
             }
         });
         return fileNames;

@@ -340,14 +340,14 @@ public class ScrollScript : MonoBehaviour
 				numStr += "X";
 				num -= 10;
 			}
-			numStr += numToXila (num);
+			numStr += numToRoman (num);
 			return numStr;
 		} else {
 			return num.ToString ();
 		}
 	}
 
-	static public string numToXila (int num)
+	static public string numToRoman (int num)
 	{
 		switch (num) {
 		case 0:

@@ -13,26 +13,26 @@ namespace Albevo
 		}
 
 		/// <summary>
-		/// Valid input is 1 to 3999 (0xfa0 is 4000). Anything outside that range returns "O".
+		/// Valid input is 1 to 3999. Anything outside that range returns "O".
 		/// Example: 1994 gives "MCMXCIV".
 		/// </summary>
-		public static string ToGreekNumerals(int num)
+		public static string ToRomanNumerals(int num)
 		{
-			if (num <= 0 || num >= 0xfa0)
+			if (num <= 0 || num >= 4000)
 			{
 				return "O";
 			}
-			// The two trailing empty strings keep strArrays[i + 2] in range on the thousands pass.
+			// The two trailing empty strings keep letters[i + 2] in range on the thousands pass.
 			// Thousands never exceed 3, so that slot is never read.
-			string[] strArrays = new string[] { "I", "V", "X", "L", "C", "D", "M", string.Empty, string.Empty };
+			string[] letters = new string[] { "I", "V", "X", "L", "C", "D", "M", string.Empty, string.Empty };
 			StringBuilder stringBuilder = new StringBuilder();
 			// Digits are taken units first, and each result is prepended. Example: 1994 is read as
 			// 4, 9, 9, 1 and builds "IV", then "XCIV", then "CMXCIV", then "MCMXCIV".
-			for (int i = 0; i < strArrays.Length - 2; i += 2)
+			for (int i = 0; i < letters.Length - 2; i += 2)
 			{
 				if (num != 0)
 				{
-					stringBuilder.Insert(0, CombineGreekS(strArrays[i], strArrays[i + 1], strArrays[i + 2], num % 10));
+					stringBuilder.Insert(0, CombineRomanDigit(letters[i], letters[i + 1], letters[i + 2], num % 10));
 					num /= 10;
 				}
 			}
@@ -43,59 +43,59 @@ namespace Albevo
 		/// Maps one digit 0-9 using the one, five and next-ten letters, with 4 and 9 written
 		/// subtractively. Any other value logs an error and returns an empty string.
 		/// </summary>
-		private static string CombineGreekS(string smallS, string bigS, string bbS, int num)
+		private static string CombineRomanDigit(string one, string five, string ten, int num)
 		{
-			string empty = string.Empty;
+			string result = string.Empty;
 			switch (num)
 			{
 				case 0:
 				{
-					empty = string.Empty;
+					result = string.Empty;
 					break;
 				}
 				case 1:
 				{
-					empty = smallS;
+					result = one;
 					break;
 				}
 				case 2:
 				{
-					empty = string.Concat(smallS, smallS);
+					result = string.Concat(one, one);
 					break;
 				}
 				case 3:
 				{
-					empty = string.Concat(smallS, smallS, smallS);
+					result = string.Concat(one, one, one);
 					break;
 				}
 				case 4:
 				{
-					empty = string.Concat(smallS, bigS);
+					result = string.Concat(one, five);
 					break;
 				}
 				case 5:
 				{
-					empty = bigS;
+					result = five;
 					break;
 				}
 				case 6:
 				{
-					empty = string.Concat(bigS, smallS);
+					result = string.Concat(five, one);
 					break;
 				}
 				case 7:
 				{
-					empty = string.Concat(bigS, smallS, smallS);
+					result = string.Concat(five, one, one);
 					break;
 				}
 				case 8:
 				{
-					empty = string.Concat(bigS, smallS, smallS, smallS);
+					result = string.Concat(five, one, one, one);
 					break;
 				}
 				case 9:
 				{
-					empty = string.Concat(smallS, bbS);
+					result = string.Concat(one, ten);
 					break;
 				}
 				default:
@@ -104,16 +104,16 @@ namespace Albevo
 					break;
 				}
 			}
-			return empty;
+			return result;
 		}
 
 		/// <summary>
 		/// Only "I" to "XVIII" are recognised. Any other string, including null, returns 0.
 		/// </summary>
-		public static int GetGreekValue(string greekNumerals)
+		public static int GetRomanValue(string romanNumerals)
 		{
 			int num = 0;
-			switch (greekNumerals)
+			switch (romanNumerals)
 			{
 				case "I":
 				{

@@ -42,7 +42,7 @@ namespace Albevo
             bigIndex = big;
             smallIndex = small;
             indexText = GetComponentInChildren<Text>();
-            indexText.text = string.Format("   {0}-{1}", MyMathf.ToGreekNumerals(big), small);
+            indexText.text = string.Format("   {0}-{1}", MyMathf.ToRomanNumerals(big), small);
             // 添加点击函数
             GetComponent<Button>().onClick.AddListener(OnButtonClick);
         }
@@ -69,7 +69,7 @@ namespace Albevo
         {
             indexText = GetComponentInChildren<Text>();
             string[] split = indexText.text.Replace(" ", string.Empty).Split('-');
-            bigIndex = MyMathf.GetGreekValue(split[0]);
+            bigIndex = MyMathf.GetRomanValue(split[0]);
             smallIndex = int.Parse(split[1]);
             return (bigIndex * 1000 + smallIndex);
         }

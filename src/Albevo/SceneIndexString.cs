@@ -15,7 +15,7 @@ namespace Albevo
             // Reads the current level at each enable, so the label follows whichever level was
             // chosen.
             GetComponent<Text>().text = string.Format("{0}-{1}", 
-                MyMathf.ToGreekNumerals(ScenesData.curBigIndex), 
+                MyMathf.ToRomanNumerals(ScenesData.curBigIndex), 
                 ScenesData.curSmallIndex);
         }
     }

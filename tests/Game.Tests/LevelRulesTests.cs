@@ -37,7 +37,7 @@ namespace Game.Tests
                 Levels();
                 // 3-2 is missing: its slot is passed over.
                 Assert.Equal(new[] { 1001, 3001, 3003 }, ScenesData.GetAllSceneIndex());
-                Assert.Equal(new[] { "I-1", "III-1", "III-3" }, ScenesData.GetAllSceneGreekName());
+                Assert.Equal(new[] { "I-1", "III-1", "III-3" }, ScenesData.GetAllSceneRomanName());
             }
             finally { Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", null); }
         }

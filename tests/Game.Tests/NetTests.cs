@@ -321,13 +321,13 @@ namespace Game.Tests
             Assert.Equal(0f, new ProgressRankInfo { all_count = 5, rank = 5 }.RankBitPercent);
             Assert.Equal(0.5f, new SceneRankInfo { all_count = 5, rank = 3 }.RankBitPercent);
             Assert.Equal(0f, new SceneRankInfo { all_count = 5, rank = 9 }.RankBitPercent);
-            Assert.Equal("MCMXCIV", MyMathf.ToGreekNumerals(1994));
-            Assert.Equal("MMMCMXCIX", MyMathf.ToGreekNumerals(3999));
-            Assert.Equal("O", MyMathf.ToGreekNumerals(4000));
-            Assert.Equal("O", MyMathf.ToGreekNumerals(0));
-            Assert.Equal(14, MyMathf.GetGreekValue("XIV"));
-            Assert.Equal(18, MyMathf.GetGreekValue("XVIII"));
-            Assert.Equal(0, MyMathf.GetGreekValue("XIX"));
+            Assert.Equal("MCMXCIV", MyMathf.ToRomanNumerals(1994));
+            Assert.Equal("MMMCMXCIX", MyMathf.ToRomanNumerals(3999));
+            Assert.Equal("O", MyMathf.ToRomanNumerals(4000));
+            Assert.Equal("O", MyMathf.ToRomanNumerals(0));
+            Assert.Equal(14, MyMathf.GetRomanValue("XIV"));
+            Assert.Equal(18, MyMathf.GetRomanValue("XVIII"));
+            Assert.Equal(0, MyMathf.GetRomanValue("XIX"));
         }
     }
 }

@@ -156,7 +156,7 @@ namespace Dalrero.RollingPharaoh
             List<Transform> itmTrans = new List<Transform>();
             // Texts and indices are read by the same position, so both lists must be the same
             // length and order.
-            var itemTexts = ScenesData.GetAllSceneGreekName("{0}\n-\n{1}");
+            var itemTexts = ScenesData.GetAllSceneRomanName("{0}\n-\n{1}");
             var sceneIndexList = ScenesData.GetAllSceneIndex();
             this.sceneIndexList = sceneIndexList;
 
