@@ -50,7 +50,7 @@ public class GameData
 	/// </summary>
 	public static int SceneIndexToArrayIndex(int sceneIndex)
 	{
-		return (sceneIndex / 0x3e8 - 1) * 12 + sceneIndex % 0x3e8 - 1;
+		return (sceneIndex / ScenesData.BigSceneRate - 1) * 12 + sceneIndex % ScenesData.BigSceneRate - 1;
 	}
 
 	public int GetLevelStar(int sceneIndex)
@@ -115,7 +115,7 @@ public class GameData
 	public void SetLevelStep(int big, int small, int levelStep)
 	{
 		this.everyLevelStep[GameData.SceneIndexToArrayIndex(big, small)] = levelStep;
-		this.maxLevel = Math.Max(this.maxLevel, big * 0x3e8 + small);
+		this.maxLevel = Math.Max(this.maxLevel, big * ScenesData.BigSceneRate + small);
 	}
 
 	public static int SceneIndexToArrayIndex(int big, int small)

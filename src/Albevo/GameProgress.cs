@@ -55,7 +55,7 @@ namespace Albevo
             get
             {
                 // E.g. big 2, small 15 gives 2015; this assumes SmallScene stays below 1000.
-                return BigScene * 1000 + SmallScene;
+                return BigScene * ScenesData.BigSceneRate + SmallScene;
             }
         }
 

@@ -20,7 +20,7 @@ namespace Albevo
         {
             // Encodes as big*1000+small, so 2-15 becomes 2015. This assumes fewer than 1000 small
             // levels.
-            get { return bigIndex * 1000 + smallIndex; }
+            get { return bigIndex * ScenesData.BigSceneRate + smallIndex; }
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace Albevo
             string[] split = indexText.text.Replace(" ", string.Empty).Split('-');
             bigIndex = MyMathf.GetRomanValue(split[0]);
             smallIndex = int.Parse(split[1]);
-            return (bigIndex * 1000 + smallIndex);
+            return (bigIndex * ScenesData.BigSceneRate + smallIndex);
         }
     }
 }

@@ -150,7 +150,7 @@ namespace Albevo.Net
             if (sceneText != null)
             {
                 // Only the chapter is turned into numerals, while the level stays a plain number.
-                sceneText.text = string.Format("{0}-{1}", MyMathf.ToRomanNumerals(checkpoint / 1000), checkpoint % 1000);
+                sceneText.text = string.Format("{0}-{1}", MyMathf.ToRomanNumerals(checkpoint / ScenesData.BigSceneRate), checkpoint % ScenesData.BigSceneRate);
             }
         }
 

@@ -31,7 +31,7 @@ namespace Albevo.Net
                 {
                     int chapter = i / 12 + 1;
                     int level = i % 12 + 1;
-                    string sceneString = (chapter * 1000 + level).ToString();
+                    string sceneString = (chapter * ScenesData.BigSceneRate + level).ToString();
                     if (dataHasSend == null || !dataHasSend.data.ContainsKey(sceneString) || dataHasSend.data[sceneString] > step)
                     {
                         data.Add(sceneString, step);
