@@ -489,7 +489,7 @@ namespace Albevo.AI
             int i = int.Parse(strs[0]);
             int j = int.Parse(strs[1]);
             // The sphere bit sits at index i*7+j. For example 2,3 gives bit 17.
-            OneLayout sphere = (OneLayout)(1L << (i * 7 + j));
+            OneLayout sphere = (OneLayout)(1L << (i * GlobalVariable.ColumnLenght + j));
             RevolveStyle rs = String2RS(strs[2]);
             RevolveInfo result = new RevolveInfo(rs, sphere, TransferLayouts.RevolveLayout(lastLayout, TransferLayouts.revolveAreas[sphere], rs), false);
             return result;

@@ -11,7 +11,7 @@ namespace Albevo.AI
         {
             int count = 0;
             // Counts set bits by clearing the lowest one per pass.
-            long temp = (long)one & 532060279132047L;
+            long temp = (long)(one & OneLayout.Effective);
             while (temp != 0)
             {
                 temp &= (temp - 1);
@@ -29,7 +29,7 @@ namespace Albevo.AI
             // Returns the index of the highest set bit, not the first; callers pass a single-bit
             // layout, where both agree. Returns -1 for an empty layout.
             int index = -1;
-            long temp = (long)one & 532060279132047L;
+            long temp = (long)(one & OneLayout.Effective);
             while (temp != 0)
             {
                 temp >>= 1;

@@ -48,7 +48,7 @@ namespace Albevo.AI
         {
             int tempIndex = OneLayoutFunction.Get1Index(revolvePos);
             // Splits the bit index back into row and column, e.g. 23 gives row 3, column 2.
-            return new RevolveOperation(tempIndex / 7, tempIndex % 7
+            return new RevolveOperation(tempIndex / GlobalVariable.ColumnLenght, tempIndex % GlobalVariable.ColumnLenght
                 , revolveStyle);
         }
     }

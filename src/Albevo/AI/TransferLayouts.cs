@@ -26,7 +26,7 @@ namespace Albevo.AI
             List<OneLayout[]> layouts = new List<OneLayout[]>();
             // The constant masks the bits treated as board cells; the loop peels off the lowest
             // set bit each pass.
-            long temp = (long)inputLayout & 532060279132047L;
+            long temp = (long)(inputLayout & OneLayout.Effective);
             while (temp != 0)
             {
                 long lastBit1 = temp - 1;
@@ -58,8 +58,8 @@ namespace Albevo.AI
                     string[] values = step.Split('-');
                     // Each line is row-col-row-col-step; the target cell bit is ORed into the slot
                     // for that step count, which must be 0 to 4.
-                    OneLayout layout1 = (OneLayout)(1L << (int.Parse(values[0]) * 7 + int.Parse(values[1])));
-                    OneLayout layout2 = (OneLayout)(1L << (int.Parse(values[2]) * 7 + int.Parse(values[3])));
+                    OneLayout layout1 = (OneLayout)(1L << (int.Parse(values[0]) * GlobalVariable.ColumnLenght + int.Parse(values[1])));
+                    OneLayout layout2 = (OneLayout)(1L << (int.Parse(values[2]) * GlobalVariable.ColumnLenght + int.Parse(values[3])));
                     int step1 = int.Parse(values[4]);
                     if (stepTransferLayouts.ContainsKey(layout1))
                     {
@@ -94,13 +94,13 @@ namespace Albevo.AI
             rotateArround |= canValue << 7;
             rotateArround |= canValue << 1;
 
-            return (OneLayout)(rotateArround & 1940381992704L);
+            return (OneLayout)rotateArround & OneLayout.CanClick;
         }
 
         public static List<OneLayout> GetDivLayouts(OneLayout inputLayout)
         {
             List<OneLayout> layouts = new List<OneLayout>();
-            long temp = (long)inputLayout & 532060279132047L;
+            long temp = (long)(inputLayout & OneLayout.Effective);
             while (temp != 0)
             {
                 long lastBit1 = temp - 1;
