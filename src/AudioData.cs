@@ -35,7 +35,7 @@ public class AudioData : MonoBehaviour
 
     void Start()
     {
-        closeOrOpenSound(GameDataManager.date.audioOpen);
+        closeOrOpenSound(GameDataManager.data.audioOpen);
     }
     public void Play(string audioName)
     {

@@ -9,7 +9,7 @@ public class AudioTheSame : MonoBehaviour
     void Start ()
     {
         // Turns audio on and saves it at every scene start.
-        GameDataManager.date.audioOpen = true;
+        GameDataManager.data.audioOpen = true;
         gameDataManager.Save();
 	}
 }

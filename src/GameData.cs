@@ -83,13 +83,12 @@ public class GameData
 		{
 			return this.lastAchievement;
 		}
-		int num = 0;
-		int[] numArray = this.everyLevelStar;
-		for (int i = 0; i < numArray.Length; i++)
+		int total = 0;
+		for (int i = 0; i < this.everyLevelStar.Length; i++)
 		{
-			num = num + numArray[i];
+			total += this.everyLevelStar[i];
 		}
-		this.lastAchievement = num;
+		this.lastAchievement = total;
 		this.isStarChanged = false;
 		return this.lastAchievement;
 	}

@@ -1,13 +1,12 @@
 using Albevo;
 using System;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class GameDataManager : MonoBehaviour
 {
 	private static GameDataManager instance;
 
-	public static GameData date;
+	public static GameData data;
 
 	public GameData gameData;
 
@@ -19,7 +18,7 @@ public class GameDataManager : MonoBehaviour
 	{
 		get
 		{
-			return GameDataManager.date;
+			return GameDataManager.data;
 		}
 	}
 
@@ -46,14 +45,12 @@ public class GameDataManager : MonoBehaviour
 		this.gameData.key = SystemInfo.deviceUniqueIdentifier;
 		this.Load();
 		// Assign this after Load, because Load may replace gameData with the deserialized object.
-		GameDataManager.date = this.gameData;
+		GameDataManager.data = this.gameData;
 	}
 
 	private static string GetDataPath()
 	{
-		string str = "Data";
-		str = string.Concat(Application.persistentDataPath, "/", str);
-		return str;
+		return string.Concat(Application.persistentDataPath, "/", "Data");
 	}
     
     /// <summary>
@@ -80,16 +77,16 @@ public class GameDataManager : MonoBehaviour
 
 	public static void SetSceneStep(int sceneIndex, int newStep)
 	{
-		int num = ScenesData.CheckSceneStar(sceneIndex, newStep);
-		GameDataManager.SetSceneStep(sceneIndex, newStep, num);
+		int star = ScenesData.CheckSceneStar(sceneIndex, newStep);
+		GameDataManager.SetSceneStep(sceneIndex, newStep, star);
 	}
     
 	public void Save()
 	{
-		string str = string.Concat(GameDataManager.GetDataPath(), "/", this.dataFileName);
+		string filePath = string.Concat(GameDataManager.GetDataPath(), "/", this.dataFileName);
 		string xml = this.xs.SerializeObject(this.gameData, typeof(GameData));
 		DataSaver.CheckAndCreateDirectory(string.Concat("Data/", this.dataFileName));
-		this.xs.CreateXML(str, xml);
+		this.xs.CreateXML(filePath, xml);
 	}
     
 	/// <summary>
@@ -98,8 +95,8 @@ public class GameDataManager : MonoBehaviour
 	/// </summary>
 	public void Load()
 	{
-		string str = string.Concat(GameDataManager.GetDataPath(), "/", this.dataFileName);
-		if (!this.xs.hasFile(str))
+		string filePath = string.Concat(GameDataManager.GetDataPath(), "/", this.dataFileName);
+		if (!this.xs.hasFile(filePath))
 		{
 			if (this.gameData != null)
 			{
@@ -108,13 +105,13 @@ public class GameDataManager : MonoBehaviour
 		}
 		else
 		{
-            string str1 = this.xs.LoadXML(str);
-			GameData gameDatum = this.xs.DeserializeObject(str1, typeof(GameData)) as GameData;
-			if (gameDatum.key != this.gameData.key)
+            string xml = this.xs.LoadXML(filePath);
+			GameData savedData = this.xs.DeserializeObject(xml, typeof(GameData)) as GameData;
+			if (savedData.key != this.gameData.key)
 			{                
                 return;
 			}
-			this.gameData = gameDatum;
+			this.gameData = savedData;
 		}
 	}
 }

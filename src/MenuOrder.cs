@@ -56,7 +56,7 @@ public class MenuOrder : MonoBehaviour
 
     public void NoAi()
     {
-        GameDataManager.date.firstUseAi = true;
+        GameDataManager.data.firstUseAi = true;
         gameDataManager.Save();
         AiIntroduce.SetActive(false);
     }

@@ -34,12 +34,12 @@ public class SoundControl : MonoBehaviour
     /// </summary>
     public void sureTheSame()
     {
-        if (GameDataManager.date.audioOpen)
+        if (GameDataManager.data.audioOpen)
         {
             img.sprite = normalSprite;
             AudioData.closeOrOpenSound(true);
         }
-        if (!GameDataManager.date.audioOpen)
+        if (!GameDataManager.data.audioOpen)
         {
             img.sprite = disabledSprite;
             AudioData.closeOrOpenSound(false);
@@ -51,7 +51,7 @@ public class SoundControl : MonoBehaviour
         // The assignment stores the toggled state in soundStatus and branches on it.
         if (soundStatus = AudioData.closeOrOpenSound())
         {
-            GameDataManager.date.audioOpen = true;
+            GameDataManager.data.audioOpen = true;
             gameDataManager.Save();
             img.sprite = normalSprite;
             // The click sound is played only when sound has just been turned on, so it is heard.
@@ -59,7 +59,7 @@ public class SoundControl : MonoBehaviour
         }
         else
         {
-            GameDataManager.date.audioOpen = false;
+            GameDataManager.data.audioOpen = false;
             gameDataManager.Save();
             img.sprite = disabledSprite;
         }

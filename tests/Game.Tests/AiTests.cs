@@ -45,7 +45,7 @@ namespace Game.Tests
         public void AfterOwnMovesTheHintIsComputed()
         {
             var scene = StartLevel("1-2", 1001);
-            GameDataManager.date.firstUseAi = true;
+            GameDataManager.data.firstUseAi = true;
             scene.Click("Opposite");
             scene.Tap(3, 3);
             scene.Click("AI");

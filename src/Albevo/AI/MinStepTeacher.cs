@@ -27,10 +27,10 @@ namespace Albevo.AI
         public void OnButtonClick()
         {
             // The first click only shows the introduction and records that it has been seen.
-            if (!GameDataManager.date.firstUseAi)
+            if (!GameDataManager.data.firstUseAi)
             {
                 AiIntroduce.SetActive(true);
-                GameDataManager.date.firstUseAi = true;
+                GameDataManager.data.firstUseAi = true;
                 GameDataManager.Instance.Save();
                 AudioData.playAudio("Button");
                 return;

@@ -23,7 +23,7 @@ namespace Albevo.Net
             user_id = NetBehaviour.GetUserID();
             data = new Dictionary<string, int>();
             progress = GameProgress.SceneIndex;
-            int[] everyLevelStep = GameDataManager.date.everyLevelStep;
+            int[] everyLevelStep = GameDataManager.data.everyLevelStep;
             for (int i = 0; i < everyLevelStep.Length; i++)
             {
                 int step = everyLevelStep[i];
