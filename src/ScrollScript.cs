@@ -202,7 +202,7 @@ public class ScrollScript : MonoBehaviour
 		if (divNum == 1) {
 			numbers = new GameObject[1];
 			GameObject pre = Resources.Load (dirPath + dirName) as GameObject;
-			numbers [0] = Instantiate (pre, content.transform.position, pre.transform.rotation) as GameObject;
+			numbers [0] = Instantiate (pre, content.transform.position, pre.transform.rotation);
 			numbers [0].transform.parent = content.transform;
 			numbers [0].GetComponentInChildren<Text> ().text = ScrollScript.getNumberString (1, isHorizon);
 			return;
@@ -213,7 +213,7 @@ public class ScrollScript : MonoBehaviour
 		for (int i = 0; i < divNum; i++) {
 			GameObject pre = Resources.Load (dirPath + dirName) as GameObject;
 			Vector3 pos = content.transform.position + oneDis * i - dis / 2;
-			numbers [i] = Instantiate (pre, pos, pre.transform.rotation) as GameObject;
+			numbers [i] = Instantiate (pre, pos, pre.transform.rotation);
 			numbers [i].transform.parent = content.transform;
 			numbers [i].GetComponentInChildren<Text> ().text = getNumberString (i + 1, isHorizon);
 		}
@@ -225,7 +225,7 @@ public class ScrollScript : MonoBehaviour
 		for (int i = 0; i < dNum; i++) {
 			// Spreads dNum values evenly from headD to 1 - endD. For example, head 0.1, end 0.1
 			// and 5 stages give 0.1, 0.3, 0.5, 0.7, 0.9. A single stage gets headD.
-			divValues [i] = (float)i * (1 - endD - headD) / Mathf.Max (dNum - 1, 1) + headD;
+			divValues [i] = i * (1 - endD - headD) / Mathf.Max (dNum - 1, 1) + headD;
 		}
 		return divValues;
 	}

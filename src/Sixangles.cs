@@ -171,7 +171,7 @@ public class Sixangles : MonoBehaviour
             for (i = 0; i < colLen + j; i++)
             {
                 GameObject go = colorList[this[i][j].color];
-                this[i][j].obj = Instantiate(go, transform.position + getInstPosition(i, j), go.transform.rotation) as GameObject;
+                this[i][j].obj = Instantiate(go, transform.position + getInstPosition(i, j), go.transform.rotation);
                 this[i][j].obj.transform.SetParent(gameObject.transform);
                 setButtonListen(i, j);
             }
@@ -184,7 +184,7 @@ public class Sixangles : MonoBehaviour
             for (; i < colLen + rowLen / 2; i++)
             {
                 GameObject go = colorList[this[i][j].color];
-                this[i][j].obj = Instantiate(go, transform.position + getInstPosition(i, j), go.transform.rotation) as GameObject;
+                this[i][j].obj = Instantiate(go, transform.position + getInstPosition(i, j), go.transform.rotation);
                 this[i][j].obj.transform.SetParent(gameObject.transform);
                 setButtonListen(i, j);
             }
@@ -197,7 +197,7 @@ public class Sixangles : MonoBehaviour
 		for (int j = 0; j < rowLen / 2; j++) {
 			for (i = 0; i < colLen + j; i++) {
 				GameObject go = colorList [this [i][j].color];
-				this [i][j].obj = Instantiate (go, transform.position + getInstPosition (i, j), go.transform.rotation) as GameObject;
+				this [i][j].obj = Instantiate (go, transform.position + getInstPosition (i, j), go.transform.rotation);
                 this[i][j].obj.transform.SetParent(gameObject.transform);
 			}
 		}
@@ -205,7 +205,7 @@ public class Sixangles : MonoBehaviour
 			i = j - rowLen / 2;
 			for (; i < colLen + rowLen / 2; i++) {
 				GameObject go = colorList [this [i][j].color];
-				this [i][j].obj = Instantiate (go, transform.position + getInstPosition (i, j), go.transform.rotation) as GameObject;
+				this [i][j].obj = Instantiate (go, transform.position + getInstPosition (i, j), go.transform.rotation);
                 this[i][j].obj.transform.SetParent(gameObject.transform);
 			}
 		}
@@ -666,7 +666,7 @@ public class Sixangles : MonoBehaviour
                             Sixangles tempSa = bl.sa;
 
                             GameObject newGo = tempSa.colorList[color];
-                            GameObject go = Instantiate(newGo, obj.transform.position, newGo.transform.rotation) as GameObject;
+                            GameObject go = Instantiate(newGo, obj.transform.position, newGo.transform.rotation);
                             ButtonListening.setData(go, tempSa, bl.row, bl.col, tempSa.listenEvent);
                             go.transform.SetParent(tempSa.gameObject.transform);
                             go.transform.localScale = new Vector3(1, 1, 1);
@@ -678,7 +678,7 @@ public class Sixangles : MonoBehaviour
                         {
                             Sixangles tempSa = obj.GetComponentInParent<Sixangles>();
                             GameObject newGo = tempSa.colorList[color];
-                            GameObject go = Instantiate(newGo, obj.transform.position, newGo.transform.rotation) as GameObject;
+                            GameObject go = Instantiate(newGo, obj.transform.position, newGo.transform.rotation);
                             go.transform.SetParent(tempSa.gameObject.transform);
                             go.transform.localScale = new Vector3(1, 1, 1);
                             Destroy(obj);

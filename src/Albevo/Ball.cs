@@ -7,10 +7,8 @@ namespace Albevo
 	{
 		Normal,
 		Special,
-		LastColor}
-
-	// The stray semicolon after the enum is allowed by C# and has no effect.
-	;
+		LastColor
+	}
 
 	public enum RevolveStyle
 	{

@@ -47,8 +47,7 @@ namespace Albevo
             filePath = GetCrossPlatformPath(filePath);
             if (File.Exists(filePath))
             {
-                string value = File.ReadAllText(filePath);
-                return value;
+                return File.ReadAllText(filePath);
             }
             return null;
         }
@@ -63,8 +62,7 @@ namespace Albevo
             filePath = GetCrossPlatformPath(filePath);
             if (File.Exists(filePath))
             {
-                byte[] value = File.ReadAllBytes(filePath);
-                return value;
+                return File.ReadAllBytes(filePath);
             }
             return null;
         }
@@ -395,8 +393,7 @@ namespace Albevo
         /// <returns></returns>
         public static string ToJson(object obj)
         {
-            string json = JsonConvert.SerializeObject(obj);
-            return json;
+            return JsonConvert.SerializeObject(obj);
         }
 
         /// <summary>
@@ -480,11 +477,11 @@ namespace Albevo
                 object value = dic[key];
                 if (value is IDictionary)
                 {
-                    sb.AppendFormat(pairFormat, key, GetDictionaryString(value as IDictionary, pairFormat)); ;
+                    sb.AppendFormat(pairFormat, key, GetDictionaryString(value as IDictionary, pairFormat));
                 }
                 else
                 {
-                    sb.AppendFormat(pairFormat, key, value); ;
+                    sb.AppendFormat(pairFormat, key, value);
                 }
             }
             sb.Append("}");

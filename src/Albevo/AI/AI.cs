@@ -265,7 +265,7 @@ namespace Albevo.AI
             {
                 // The seed comes from the millisecond field only (0 to 999), so there are at most
                 // 1000 distinct sequences.
-                randomNum = new System.Random((int)System.DateTime.Now.Millisecond);
+                randomNum = new System.Random(System.DateTime.Now.Millisecond);
             }
             return randomNum.Next(min, max);
         }

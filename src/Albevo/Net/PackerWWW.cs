@@ -13,8 +13,7 @@ namespace Albevo.Net
         /// </summary>
         public static string Encrypt(string s, string keyStr, string iv)
         {
-            string Data = AESCrypt.Encrypt(s, keyStr, iv);
-            return Data;
+            return AESCrypt.Encrypt(s, keyStr, iv);
         }
         public static string Decrypt(string s, string keyStr, string iv)
         {
@@ -37,14 +36,12 @@ namespace Albevo.Net
         public static string ToBase64String(string code)
         {
             byte[] barr = System.Text.Encoding.Default.GetBytes(code);
-            string s = System.Convert.ToBase64String(barr);
-            return s;
+            return System.Convert.ToBase64String(barr);
         }
         public static string FromBase64String(string code)
         {
             byte[] barr = System.Convert.FromBase64String(code);
-            string s = System.Text.Encoding.Default.GetString(barr);
-            return s;
+            return System.Text.Encoding.Default.GetString(barr);
         }
 
         public static string Serialize(object obj)

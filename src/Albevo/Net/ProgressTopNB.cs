@@ -52,8 +52,7 @@ namespace Albevo.Net
             {
                 RankTopItem item = Instantiate(rankTopItemPrefab);
                 item.transform.SetParent(gridLayoutTran);
-                string str = data[i];
-                int resultNum = int.Parse(str);
+                int resultNum = int.Parse(data[i]);
                 // The low 20 bits hold the checkpoint and the higher bits hold the step count. The
                 // checkpoint splits into chapter (value / 1000) and level (value % 1000).
                 int checkpoint = resultNum & 0xfffff;

@@ -101,7 +101,6 @@ namespace Albevo.Net
 
 
             // 改变数据
-            GameData date = GameDataManager.Data;
             foreach (var item in data)
             {
                 int index = int.Parse(item.Key);
