@@ -42,10 +42,10 @@ namespace Albevo
                 int tmpR = r - halfRLen;
                 // Rows below the middle lose columns at the end, rows above lose them at the
                 // start, making a slanted hexagon.
-                int minC = tmpR < 0 ? cLen + tmpR : cLen;
+                int endC = tmpR < 0 ? cLen + tmpR : cLen;
                 int c0 = tmpR > 0 ? tmpR : 0;
 
-                for (int c = c0; c < minC; c++)
+                for (int c = c0; c < endC; c++)
                 {
                     var tmpObj = Instantiate(backpointPrefab, backpointsRoot);
                     // Each row shifts half a spacing and rises by about sin 60° of it, so dots

@@ -92,9 +92,9 @@ namespace Albevo
                 foreach (string line in lines)
                 {
                     string[] ss = line.Split('-');
-                    SceneStep ständ = new SceneStep(ss);
+                    SceneStep sceneStep = new SceneStep(ss);
                     // 放到 step 列表中
-                    stepList.Add(ständ);
+                    stepList.Add(sceneStep);
                 }
             }
 

@@ -88,9 +88,9 @@ namespace Albevo
             // rotation name. For example, 2 blocks of 10000 plus 37 gives a count of 20037.
             string content = nextSceneName + "-" + allSteps.CurDepth + "-" + (TotalFrame * MaxCount + countInFrame);
             content += "-{";
-            foreach (var on in allSteps.Steps)
+            foreach (var record in allSteps.Steps)
             {
-                OneStep os = on.CurOneStep;
+                OneStep os = record.CurOneStep;
                 content += "(" + os.R + "," + os.C + "," + os.RS.ToString()[0] + ")";
             }
             content += "}";

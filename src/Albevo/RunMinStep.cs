@@ -124,9 +124,9 @@ namespace Albevo
                     targetFile = Resources.Load<TextAsset>(DirPath + NextSceneName);
 
                     // The node count is the big-scene number, matching the file-based constructor.
-                    int stepsNum = int.Parse(CurSceneName.Split('-')[0]);
+                    int nodesLen = int.Parse(CurSceneName.Split('-')[0]);
                     threadOn.StartNewScene(NextSceneName, regionFile.text, targetFile.text,
-                        stepsNum, MinValueNumber, SavePath, MaxCount, MaxFrame);
+                        nodesLen, MinValueNumber, SavePath, MaxCount, MaxFrame);
                     GotoNextScene();
                 }
             }
@@ -162,9 +162,9 @@ namespace Albevo
 
             string content = nextScene + "-" + allSteps.CurDepth + "-" + (TotalFrame * MaxCount + countInFrame);
             content += "-{";
-                foreach (var on in allSteps.Steps)
+                foreach (var record in allSteps.Steps)
                 {
-                    OneStep os = on.CurOneStep;
+                    OneStep os = record.CurOneStep;
                     content += "(" + os.R + "," + os.C + "," + os.RS.ToString()[0] + ")";
                 }
             content += "}";

@@ -454,8 +454,8 @@ namespace Albevo.AI
                 if (item.StartsWith(head))
                 {
                     // The move list follows the last '-' on the line.
-                    int lastKH = item.LastIndexOf('-');
-                    return ToInfoList(item.Substring(lastKH + 1), firstLayout);
+                    int lastDash = item.LastIndexOf('-');
+                    return ToInfoList(item.Substring(lastDash + 1), firstLayout);
                 }
             }
             return null;

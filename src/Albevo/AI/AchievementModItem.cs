@@ -88,11 +88,11 @@ namespace Albevo.AI
 
             // A reward is earned when the quotient by maxNum rises, e.g. going from 5 to 7 with
             // maxNum 6 moves from 0 to 1.
-            int temp = nowAch / maxNum;
-            int last = lastAchievement / maxNum;
+            int nowRewards = nowAch / maxNum;
+            int lastRewards = lastAchievement / maxNum;
             lastAchievement = nowAch;
 
-            if (last < temp)
+            if (lastRewards < nowRewards)
             {
                 doubleTipCards.OpenMenu();
 

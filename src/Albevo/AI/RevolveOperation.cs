@@ -46,9 +46,9 @@ namespace Albevo.AI
 
         public RevolveOperation ToRevolveOperation()
         {
-            int tempIndex = OneLayoutFunction.Get1Index(revolvePos);
+            int bitIndex = OneLayoutFunction.Get1Index(revolvePos);
             // Splits the bit index back into row and column, e.g. 23 gives row 3, column 2.
-            return new RevolveOperation(tempIndex / GlobalVariable.ColumnLenght, tempIndex % GlobalVariable.ColumnLenght
+            return new RevolveOperation(bitIndex / GlobalVariable.ColumnLenght, bitIndex % GlobalVariable.ColumnLenght
                 , revolveStyle);
         }
     }

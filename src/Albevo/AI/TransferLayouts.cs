@@ -47,29 +47,29 @@ namespace Albevo.AI
             {
                 stepTransferLayouts = new Dictionary<OneLayout, OneLayout[]>();
 
-                string result = UnityEngine.Resources.Load<UnityEngine.TextAsset>(FilePath).text;
-                string[] Steps = result.Split('\n');
-                foreach (var step in Steps)
+                string text = UnityEngine.Resources.Load<UnityEngine.TextAsset>(FilePath).text;
+                string[] lines = text.Split('\n');
+                foreach (var line in lines)
                 {
-                    if (string.IsNullOrEmpty(step))
+                    if (string.IsNullOrEmpty(line))
                     {
                         continue;
                     }
-                    string[] values = step.Split('-');
+                    string[] values = line.Split('-');
                     // Each line is row-col-row-col-step; the target cell bit is ORed into the slot
                     // for that step count, which must be 0 to 4.
                     OneLayout layout1 = (OneLayout)(1L << (int.Parse(values[0]) * GlobalVariable.ColumnLenght + int.Parse(values[1])));
                     OneLayout layout2 = (OneLayout)(1L << (int.Parse(values[2]) * GlobalVariable.ColumnLenght + int.Parse(values[3])));
-                    int step1 = int.Parse(values[4]);
+                    int stepCount = int.Parse(values[4]);
                     if (stepTransferLayouts.ContainsKey(layout1))
                     {
                         OneLayout[] oneStepLayout = stepTransferLayouts[layout1];
-                        oneStepLayout[step1] |= layout2;
+                        oneStepLayout[stepCount] |= layout2;
                     }
                     else
                     {
                         OneLayout[] oneStepLayout = new OneLayout[5];
-                        oneStepLayout[step1] = layout2;
+                        oneStepLayout[stepCount] = layout2;
 
                         stepTransferLayouts.Add(layout1, oneStepLayout);
                     }
@@ -146,7 +146,7 @@ namespace Albevo.AI
             {
                 long temp = (long)item;
                 // Neighbour order here fixes the slot numbers the rotation index tables use.
-                OneLayout[] trueOrFalse = new OneLayout[]
+                OneLayout[] neighbours = new OneLayout[]
                 {
                     (OneLayout)(temp >> 8),
                     (OneLayout)(temp >> 7),
@@ -155,7 +155,7 @@ namespace Albevo.AI
                     (OneLayout)(temp << 7),
                     (OneLayout)(temp >> 1)
                 };
-                results.Add(item, trueOrFalse);
+                results.Add(item, neighbours);
             }
             return results;
         }
