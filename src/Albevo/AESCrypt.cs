@@ -34,7 +34,7 @@ namespace Albevo
         {
             byte[] keyArray = Encoding.UTF8.GetBytes(key);
             byte[] ivArray = Encoding.UTF8.GetBytes(iv);
-            byte[] toEncryptArray = System.Convert.FromBase64String(toDecrypt);
+            byte[] toDecryptArray = System.Convert.FromBase64String(toDecrypt);
 
             using RijndaelManaged rDel = new RijndaelManaged();
             rDel.Key = keyArray;
@@ -43,7 +43,7 @@ namespace Albevo
             rDel.Padding = PaddingMode.Zeros;
 
             using ICryptoTransform cTransform = rDel.CreateDecryptor();
-            byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+            byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
 
             return Encoding.UTF8.GetString(resultArray);
         }

@@ -545,10 +545,9 @@ namespace Albevo
 
         public static Component CreateComponentObject(Type componentType)
         {
-            string TypeName = componentType.ToString().GetLastSubString('.');
-            GameObject component = new GameObject(TypeName);
-            Component stateMachine = component.AddComponent(componentType);
-            return stateMachine;
+            string typeName = componentType.ToString().GetLastSubString('.');
+            GameObject obj = new GameObject(typeName);
+            return obj.AddComponent(componentType);
         }
 
         public static string GetTypeName<T>()

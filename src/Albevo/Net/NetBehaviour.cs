@@ -54,10 +54,10 @@ namespace Albevo.Net
                 PlayerPrefs.SetString(this.KeyName, dataJson);
                 PlayerPrefs.Save();
             }
-            object keyBoardData = GetDataFromJson(dataJson);
+            object data = GetDataFromJson(dataJson);
             if (dataJson != null)
             {
-                OnFeedback(keyBoardData);
+                OnFeedback(data);
             }
         }
         protected object GetDataFromJson(string dataJson)

@@ -57,8 +57,8 @@ namespace Albevo.Net
                 // checkpoint splits into chapter (value / 1000) and level (value % 1000).
                 int checkpoint = resultNum & 0xfffff;
                 int step = resultNum >> 20;
-                string passRateText = string.Format("{0}-{1}", MyMathf.ToRomanNumerals(checkpoint / ScenesData.BigSceneRate), MyMathf.ToRomanNumerals(checkpoint % ScenesData.BigSceneRate));
-                item.SetTexts(i + 1, passRateText, step);
+                string checkpointText = string.Format("{0}-{1}", MyMathf.ToRomanNumerals(checkpoint / ScenesData.BigSceneRate), MyMathf.ToRomanNumerals(checkpoint % ScenesData.BigSceneRate));
+                item.SetTexts(i + 1, checkpointText, step);
             }
         }
 

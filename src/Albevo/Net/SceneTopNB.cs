@@ -103,8 +103,8 @@ namespace Albevo.Net
             {
                 RankTopItem rankTopItem = Instantiate(rankTopItemPrefab);
                 rankTopItem.transform.SetParent(gridLayoutTran);
-                SceneTopInfo scTI = data[i];
-                rankTopItem.SetTexts(scTI.rank, scTI.step, scTI.minus);
+                SceneTopInfo info = data[i];
+                rankTopItem.SetTexts(info.rank, info.step, info.minus);
             }
         }
 

@@ -11,8 +11,8 @@ namespace Albevo.Net
     {
         public static void Post(GameObject bindObj, object sendData, string url, Action<WWW> feedbackAction)
         {
-            WWWBehaviour wWWBehaviour = bindObj.AddComponent<WWWBehaviour>();
-            wWWBehaviour.Post(sendData, url, feedbackAction);
+            WWWBehaviour behaviour = bindObj.AddComponent<WWWBehaviour>();
+            behaviour.Post(sendData, url, feedbackAction);
         }
         public void Post(object sendData, string url, Action<WWW> feedbackAction)
         {
@@ -50,8 +50,8 @@ namespace Albevo.Net
 
         public static void Post(GameObject bindObj, WWW www, Action<WWW> feedbackAction)
         {
-            WWWBehaviour wWWBehaviour = bindObj.AddComponent<WWWBehaviour>();
-            wWWBehaviour.Post(www, feedbackAction);
+            WWWBehaviour behaviour = bindObj.AddComponent<WWWBehaviour>();
+            behaviour.Post(www, feedbackAction);
         }
         public void Post(WWW www, Action<WWW> feedbackAction)
         {
