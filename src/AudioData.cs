@@ -41,27 +41,27 @@ public class AudioData : MonoBehaviour
     {
         playAudio(audioName);
     }
-    public static bool playAudio(string adName)
+    public static bool playAudio(string audioName)
     {
         if (audioData == null)
         {
             return false;
         }
-        AudioClip ac;
+        AudioClip clip;
         // ClickBall picks one of ClickBall1..ClickBall5; Random.Range with ints excludes the upper
         // bound 6.
-        if (adName == "ClickBall")
+        if (audioName == "ClickBall")
         {
-            ac = audioData[adName + Random.Range(1, 6)];
+            clip = audioData[audioName + Random.Range(1, 6)];
         }
         else
         {
-            ac = audioData[adName];
+            clip = audioData[audioName];
         }
-        if (ac != null)
+        if (clip != null)
         {
             // All effects share one source, so a new sound cuts off the previous one.
-            audioData.audioSource.clip = ac;
+            audioData.audioSource.clip = clip;
             audioData.audioSource.Play();
             return true;
         }

@@ -122,15 +122,15 @@ public class CheckFinshed : MonoBehaviour
     {
         successImage.CrossFadeAlpha(1, alphaTime, false);
         AudioData.playAudio("SceneSwitch");
-        int smallFontIndex = ScenesData.curSmallIndex;
-        int bigFontIndex = ScenesData.curBigIndex;
+        int smallIndex = ScenesData.curSmallIndex;
+        int bigIndex = ScenesData.curBigIndex;
         // If scenesData is null, the indices do not advance, but OnSceneStart and ShowGameScene
         // still run.
         if (scenesData != null) { 
             // Within a big level, only the target is reloaded and the current board just has its
             // steps cleared. Moving to a new big level starts at small index 1 and reloads both
             // boards.
-            if(smallFontIndex + 1 < scenesData[bigFontIndex].Length)
+            if(smallIndex + 1 < scenesData[bigIndex].Length)
             {
                 ScenesData.curSmallIndex += 1;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class IDebug : MonoBehaviour
 {
-    List<string> sl = new List<string>();
+    List<string> lines = new List<string>();
     float timer = 0.3f;
     /// <summary>
     /// Needs an IDebug instance in the scene, because the message is appended to that instance's
@@ -12,11 +12,11 @@ public class IDebug : MonoBehaviour
     static public void Log(object obj)
     {
         Debug.Log(obj);
-        FindObjectOfType<IDebug>().sl.Add(obj.ToString());
+        FindObjectOfType<IDebug>().lines.Add(obj.ToString());
     }
     void OnGUI()
     {
-        foreach (string str in sl)
+        foreach (string str in lines)
         {
             GUILayout.TextArea(str);
         }
@@ -30,7 +30,7 @@ public class IDebug : MonoBehaviour
         {
             if (timer > 0)
             {
-                sl.Clear();
+                lines.Clear();
             }
             else
             {

@@ -12,15 +12,15 @@ public class SaveLayout : MonoBehaviour {
     public void saveIntoTextAsset()
     {
         StreamWriter sw;
-        FileInfo t = new FileInfo("Assets/Resources/TestScenes/" + txtName.text + ".txt");
-        if (!t.Exists)
+        FileInfo file = new FileInfo("Assets/Resources/TestScenes/" + txtName.text + ".txt");
+        if (!file.Exists)
         {
-            sw = t.CreateText();
+            sw = file.CreateText();
         }
         else
         {
             // A layout saved again under the same name replaces the old one.
-            sw = t.CreateText();
+            sw = file.CreateText();
         }
 
         sw.WriteLine(sixangle_2_string(sa));
@@ -71,42 +71,42 @@ public class SaveLayout : MonoBehaviour {
 
     private static void string_2_sixangles(Sixangles sa, string s)
     {
-        string[] sArr = s.Split('-');
-        string s2 = sArr[2];
-        int rowLen = int.Parse(sArr[0]);
-        int colLen = int.Parse(sArr[1]);
+        string[] parts = s.Split('-');
+        string cells = parts[2];
+        int rowLen = int.Parse(parts[0]);
+        int colLen = int.Parse(parts[1]);
         if (rowLen != sa.rowLen || colLen != sa.colLen)
         {
             sa.newArrayByRC(rowLen, colLen);
         }
-        int tmp = 0;
+        int position = 0;
         for (int i = 0; i < sa.rowLen; i++)
         {
             for (int j = 0; j < sa.colLen + sa.rowLen / 2; j++)
             {
-                sa[i][j].color = ColorList.CharToColor(s2[tmp]);
-                tmp++;
+                sa[i][j].color = ColorList.CharToColor(cells[position]);
+                position++;
             }
         }
     }
 
     public static void changeSixanglesByS(Sixangles sa, TextAsset ta)
     {
-        string[] sArr = ta.text.Split('-');
-        string s2 = sArr[2];
-        int rowLen = int.Parse(sArr[0]);
-        int colLen = int.Parse(sArr[1]);
+        string[] parts = ta.text.Split('-');
+        string cells = parts[2];
+        int rowLen = int.Parse(parts[0]);
+        int colLen = int.Parse(parts[1]);
         if (rowLen != sa.rowLen || colLen != sa.colLen)
         {
             sa.restart(ta.name);
         }
-        int tmp = 0;
+        int position = 0;
         for (int i = 0; i < sa.rowLen; i++)
         {
             for (int j = 0; j < sa.colLen + sa.rowLen / 2; j++)
             {
-                sa[i][j].ColorObj = ColorList.CharToColor(s2[tmp]);
-                tmp++;
+                sa[i][j].ColorObj = ColorList.CharToColor(cells[position]);
+                position++;
             }
         }
     }

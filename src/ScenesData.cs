@@ -125,13 +125,13 @@ public class ScenesData : MonoBehaviour
         int max = 0;
         foreach (var item in textAssets)
         {
-            string[] aa = item.name.Split('-');
-            if (aa.Length < 2)
+            string[] parts = item.name.Split('-');
+            if (parts.Length < 2)
             {
                 continue;
             }
-            if (!int.TryParse(aa[0], out b) ||
-                !int.TryParse(aa[1], out s))
+            if (!int.TryParse(parts[0], out b) ||
+                !int.TryParse(parts[1], out s))
             {
                 continue;
             }

@@ -17,10 +17,10 @@ namespace Albevo
             if (text == null)
             {
                 text = GetComponent<Text>();
-                string tstr = text.text;
+                string editorText = text.text;
                 // The language is taken once from the first character of the text set in the
                 // editor. A character of 128 or above means Chinese. The text is then cleared.
-                isChinese = string.IsNullOrEmpty(tstr) ? false : tstr[0] >= 128;
+                isChinese = string.IsNullOrEmpty(editorText) ? false : editorText[0] >= 128;
                 text.text = string.Empty;
             }
         }

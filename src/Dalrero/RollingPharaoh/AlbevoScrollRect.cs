@@ -261,10 +261,10 @@ namespace Dalrero.RollingPharaoh
         {
             float oneDivValue = OneDivValue;
             // Nearest stop index, clamped so overshoot past either end snaps to the end stop.
-            int divXX = Mathf.RoundToInt((curValue - minValue) / oneDivValue);
-            divXX = Mathf.Clamp(divXX, 0, divNum - 1);
+            int divIndex = Mathf.RoundToInt((curValue - minValue) / oneDivValue);
+            divIndex = Mathf.Clamp(divIndex, 0, divNum - 1);
 
-            return oneDivValue * divXX + minValue;
+            return oneDivValue * divIndex + minValue;
         }
 
         // 匀速运动

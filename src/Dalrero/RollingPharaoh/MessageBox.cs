@@ -57,7 +57,7 @@ namespace Dalrero.RollingPharaoh
             this.destroyTime = Time.realtimeSinceStartup + lastTime;
         }
 
-        public MessageBox GetColon()
+        public MessageBox GetClone()
         {
             var newBox = Instantiate(this, transform.parent);
             newBox.gameObject.SetActive(true);

@@ -35,7 +35,7 @@ namespace Dalrero.RollingPharaoh
         #region Method
         public static void ShowMessage(string msg, float lastTime = 3f)
         {
-            var newBox = Instance.boxPrefab.GetColon();
+            var newBox = Instance.boxPrefab.GetClone();
 
             newBox.SetMessage(msg, lastTime);
             Instance.maxDestroyTime = Mathf.Max(Instance.maxDestroyTime, Time.realtimeSinceStartup + lastTime);

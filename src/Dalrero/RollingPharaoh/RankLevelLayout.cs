@@ -112,7 +112,7 @@ namespace Dalrero.RollingPharaoh
             Vector3 axisDir = PositiveDir;
 
             float minAbsOffset = float.MaxValue;
-            Transform centerTran = null;
+            Transform nearestTran = null;
 
             for (int i = 0; i < itmsNum; i++)
             {
@@ -141,13 +141,13 @@ namespace Dalrero.RollingPharaoh
                     if (curAbsOffset < minAbsOffset)
                     {
                         minAbsOffset = curAbsOffset;
-                        centerTran = itemTran;
+                        nearestTran = itemTran;
                     }
                 }
             }
 
             // A null (all items hidden) is ignored by the setter, so the previous selection stays.
-            ActiveItemTran = centerTran;
+            ActiveItemTran = nearestTran;
         }
 
         [ContextMenu("Inst items")]
