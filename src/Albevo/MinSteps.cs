@@ -87,8 +87,8 @@ namespace Albevo
             for (int i = 1; i < RowLen - 1; i++)
             {
                 int halfJ = i - RowLen / 2;
-                int colBegin = halfJ >= 0 ? ColLen + RowLen / 2 : ColLen + RowLen / 2 + halfJ;
-                for (int j = (halfJ > 0 ? halfJ : 0) + 1; j < colBegin - 1; j++)
+                int colEnd = halfJ >= 0 ? ColLen + RowLen / 2 : ColLen + RowLen / 2 + halfJ;
+                for (int j = (halfJ > 0 ? halfJ : 0) + 1; j < colEnd - 1; j++)
                 {
                     // 与任一特殊点相邻的中心点可以旋转
                     foreach (var center in centerIndex)
@@ -119,27 +119,27 @@ namespace Albevo
                 return indexArround;
             }
 
-            int[] tempCaches = new int[len];
+            int[] scores = new int[len];
             List<OneStep> ret = new List<OneStep>();
 
             for (int i = 0; i < len; i++)
             {
                 // Each candidate is applied, scored, then undone, so Nodes comes back unchanged.
                 Nodes.RevolveArround(indexArround[i]);
-                tempCaches[i] = Nodes.GetValueTo(TargetNodes);
+                scores[i] = Nodes.GetValueTo(TargetNodes);
                 Nodes.Undo(indexArround[i]);
             }
 
             // 选择前N个最小的，这样做法的补充将导致：当第一个解无解时，执行第二层，拿第二个最小值与除第一个最小值的选择器中拿数据，直到有解，最终得出是解的最小值，【并保持不增加搜索量】
             for (int curCount = 0; curCount < MinValueNumber; )
             {
-                int min = Mathf.Min(tempCaches);
+                int min = Mathf.Min(scores);
                 for (int oldIndex = 0; oldIndex < len; oldIndex++)
                 {
-                    if (min == tempCaches[oldIndex])
+                    if (min == scores[oldIndex])
                     {
                         ret.Add(indexArround[oldIndex]);
-                        tempCaches[oldIndex] = int.MaxValue;// 防止最小值相同时，会重复获取该最小值的检测
+                        scores[oldIndex] = int.MaxValue;// 防止最小值相同时，会重复获取该最小值的检测
                         curCount++;
                     }
                 }

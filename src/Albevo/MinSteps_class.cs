@@ -565,8 +565,8 @@ namespace Albevo
                     int halfJ = i - rowLen / 2;
                     // The upper half of the grid starts at column 0 and has fewer columns; the
                     // lower half starts at column halfJ.
-                    int colBegin = halfJ >= 0 ? colLen + rowLen/2 : colLen + rowLen / 2 + halfJ;
-                    for (int j = halfJ > 0 ? halfJ : 0; j < colBegin; j++)
+                    int colEnd = halfJ >= 0 ? colLen + rowLen/2 : colLen + rowLen / 2 + halfJ;
+                    for (int j = halfJ > 0 ? halfJ : 0; j < colEnd; j++)
                     {
                         Rect rect = new Rect(xCenter + j * xDis - i * yDis * 0.5f, yCenter
                             + i * yDis * 0.866f, xDis * 0.75f, yDis * 0.75f);
