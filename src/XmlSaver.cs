@@ -8,9 +8,9 @@ using System.Xml.Serialization;
 /// </summary>
 public class XmlSaver
 {
-    public string SerializeObject(object pObject, Type ty)
+    public string SerializeObject(object pObject, Type type)
     {
-        XmlSerializer xs = new XmlSerializer(ty);
+        XmlSerializer xs = new XmlSerializer(type);
         using (StringWriter writer = new StringWriter())
         {
             xs.Serialize(writer, pObject);
@@ -18,9 +18,9 @@ public class XmlSaver
         }
     }
 
-    public object DeserializeObject(string pXmlizedString, Type ty)
+    public object DeserializeObject(string pXmlizedString, Type type)
     {
-        XmlSerializer xs = new XmlSerializer(ty);
+        XmlSerializer xs = new XmlSerializer(type);
         using (StringReader reader = new StringReader(pXmlizedString))
         {
             return xs.Deserialize(reader);
