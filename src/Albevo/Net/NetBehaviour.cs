@@ -7,6 +7,13 @@ namespace Albevo.Net
     {
         public const string BaseURL = "http://game.example/";
         [SerializeField] protected bool PostOnEnable = true;
+        /// <summary>
+        /// True where the request can change while one is out (a level's rank screens): only the
+        /// reply to the latest request is taken, so a reply for a level left behind is neither
+        /// shown nor cached under the level chosen since.
+        /// </summary>
+        protected virtual bool TakesLatestReplyOnly { get { return false; } }
+        private WWW lastWWW;
         public virtual string URL { get { return BaseURL + minUrl; } }
         protected virtual string minUrl
         {
@@ -27,7 +34,7 @@ namespace Albevo.Net
         {
             var www = GetWWW();
             if (www != null)
-                WWWBehaviour.Post(this.gameObject, www, FeedbackFunc);
+                WWWBehaviour.Post(this.gameObject, lastWWW = www, FeedbackFunc);
         }
         protected virtual void OnEnable()
         {
@@ -41,6 +48,8 @@ namespace Albevo.Net
         /// </summary>
         protected virtual void FeedbackFunc(WWW www)
         {
+            if (TakesLatestReplyOnly && www != lastWWW)
+                return;
             string dataJson = GetDataFromWWW(www);
             if (dataJson == null)
             {

@@ -38,7 +38,6 @@ namespace Albevo.Net
         [SerializeField] Text rankPercentText;
         [SerializeField] Text stepText;
         [SerializeField] Text sceneText;
-        WWW lastWWW;
         public override Type DataType
         {
             get
@@ -77,20 +76,7 @@ namespace Albevo.Net
             checkpoint = ScenesData.GetSceneIndex();
             base.OnEnable();
         }
-        /// <summary>
-        /// Only the reply to the latest request is taken, so a reply for a level left behind is
-        /// neither shown nor cached under the level chosen since.
-        /// </summary>
-        protected override WWW GetWWW()
-        {
-            return lastWWW = base.GetWWW();
-        }
-
-        protected override void FeedbackFunc(WWW www)
-        {
-            if (www == lastWWW)
-                base.FeedbackFunc(www);
-        }
+        protected override bool TakesLatestReplyOnly { get { return true; } }
 
         protected override WWWForm GetWWWForm()
         {

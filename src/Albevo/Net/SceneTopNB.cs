@@ -23,7 +23,6 @@ namespace Albevo.Net
         /// </summary>
         [SerializeField]
         private RankTopItem rankTopItemPrefab;
-        private WWW lastWWW;
         #region 重写
         protected override string minUrl { get { return "checkpoint/top"; } }
         public override System.Type DataType { get { return typeof(SceneTopInfo[]); } }
@@ -47,20 +46,7 @@ namespace Albevo.Net
             base.OnEnable();
         }
 
-        /// <summary>
-        /// Only the reply to the latest request is taken, so a list for a level left behind is
-        /// neither shown nor cached under the level chosen since.
-        /// </summary>
-        protected override WWW GetWWW()
-        {
-            return lastWWW = base.GetWWW();
-        }
-
-        protected override void FeedbackFunc(WWW www)
-        {
-            if (www == lastWWW)
-                base.FeedbackFunc(www);
-        }
+        protected override bool TakesLatestReplyOnly { get { return true; } }
 
         protected override WWWForm GetWWWForm()
         {
